@@ -1,0 +1,12 @@
+/// <summary>
+/// Bone axis, plain or inverted.
+/// </summary>
+public enum AIBoneAlignmentType
+{
+	XAxis,
+	YAxis,
+	ZAxis,
+	XAxisInverted,
+	YAxisInverted,
+	ZAxisInverted
+}

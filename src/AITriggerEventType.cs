@@ -1,0 +1,9 @@
+/// <summary>
+/// Trigger callback phase.
+/// </summary>
+public enum AITriggerEventType
+{
+	Enter,
+	Stay,
+	Exit
+}

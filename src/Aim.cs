@@ -1,0 +1,8 @@
+/// <summary>
+/// Aim style.
+/// </summary>
+public enum Aim
+{
+	Simple,
+	Sniper
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Ammo counting unit.
+/// </summary>
+public enum Ammo
+{
+	Magazines,
+	Bullets
+}

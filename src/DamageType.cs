@@ -1,0 +1,9 @@
+/// <summary>
+/// How a damage source applies damage.
+/// </summary>
+public enum DamageType
+{
+	DamageOnEnter,
+	ConstantDamage,
+	InstaKill
+}

@@ -1,0 +1,7 @@
+namespace Game.GUI
+{
+    public class GameFinishedView : View
+    {
+
+    }
+}

@@ -1,0 +1,106 @@
+using Game.Debugging;
+using Game.Gameplay.Noise;
+using UnityEngine;
+
+namespace Game.Gameplay
+{
+    /// <summary>
+    /// Reports hint enter and exit for the player, held back until m_FinishedInteraction, if set,
+    /// is finished.
+    /// </summary>
+    public class HintZone : Trigger
+    {
+        [SerializeField]
+        private EHintZone m_Zone;
+
+        [SerializeField]
+        private InteractiveObject m_FinishedInteraction;
+
+        /// <summary>
+        /// Tracks whether ZoneEnter was sent for the current stay, so OnUpdate can send it late
+        /// once the blocking interaction finishes.
+        /// </summary>
+        private bool m_IsEnterReported;
+        
+        public EHintZone HintType
+        {
+            get { return m_Zone; }
+        }
+        
+        public bool IsPlayerInside { get; private set; }
+
+        protected override void OnTriggerEnter(Collider other)
+        {
+            base.OnTriggerEnter(other);
+            m_IsEnterReported = false;
+            if (!other.CompareTag("Player"))
+            {
+                return;
+            }
+
+            IsPlayerInside = true;
+
+            if (IsBLockedByInteraction())
+            {
+                return;
+            }
+
+            ReportHitZoneEnter();
+        }
+
+        protected override void OnTriggerExit(Collider other)
+        {
+            base.OnTriggerExit(other);
+            if (!other.CompareTag("Player"))
+            {
+                return;
+            }
+
+            IsPlayerInside = false;
+            // When blocked, no exit is sent; this matches an entry that was also held back.
+            if (IsBLockedByInteraction())
+            {
+                return;
+            }
+
+            Messages.Send(MessageID.Hint.ZoneExit, this);
+        }
+
+        /// <summary>
+        /// Sends a deferred ZoneEnter once while the player is inside and the block has lifted.
+        /// </summary>
+        protected override void OnUpdate()
+        {
+            base.OnUpdate();
+
+            if (!IsPlayerInside)
+            {
+                return;
+            }
+
+            if (m_IsEnterReported)
+            {
+                return;
+            }
+
+            if (IsBLockedByInteraction())
+            {
+                return;
+            }
+
+            ReportHitZoneEnter();
+        }
+
+        private bool IsBLockedByInteraction()
+        {
+            return m_FinishedInteraction != null && !m_FinishedInteraction.IsFinished;
+        }
+
+        private void ReportHitZoneEnter()
+        {
+            Messages.Send(MessageID.Hint.ZoneEnter, this);
+            m_IsEnterReported = true;
+        }
+
+    }
+}

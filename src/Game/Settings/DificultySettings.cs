@@ -1,0 +1,28 @@
+using System;
+
+using Game.Attributes;
+
+namespace Game.Settings
+{
+    /// <summary>
+    /// One entry per difficulty, found by Type in GameSettings.
+    /// </summary>
+    [Serializable]
+    public class DificultySettings
+    {
+        public EDifficulty Type;
+
+        [LocalizeID]
+        public int LabelID;
+        [LocalizeID]
+        public int DescriptionID;
+
+        public float AISpeedBonus;
+
+        /// <summary>
+        /// Named in seconds by the setting, though its use is not shown here.
+        /// </summary>
+        public int   EnemyRespawnTime = 60;
+        public float CrackingFloorChance;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Path drawing mode. None is the default.
+/// </summary>
+public enum PathDisplayMode
+{
+	None,
+	Connections,
+	Paths
+}

@@ -1,0 +1,12 @@
+namespace UnityStandardAssets.ImageEffects
+{
+	/// <summary>
+	/// HDR mode for bloom.
+	/// </summary>
+	public enum HDRBloomMode
+	{
+		Auto,
+		On,
+		Off
+	}
+}
