@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// An enumeration to let you chose how you would like the path displayed within the editor
-public enum PathDisplayMode { None, Connections, Paths }
-
 /// <summary>
 /// Waypoints holds the patrol route in list order; UIStart, UIEnd and DisplayMode are hidden from
 /// the inspector.

@@ -142,8 +142,8 @@ namespace Game.Gameplay
             StartCoroutine(RoundStart_Coroutine());
 
             SpawnManager.SpawnPlayer();
-            // On EASY the enemy is never spawned, only disabled.
-            if (Difficulty.Type == EDifficulty.EASY)
+            // On Easy the enemy is never spawned, only disabled.
+            if (Difficulty.Type == EDifficulty.Easy)
             {
                 SpawnManager.Enemy.SetActive(false);
             }

@@ -1,4 +1,3 @@
-using Game.Debugging;
 using UnityEngine;
 
 namespace Game.Gameplay

@@ -1,6 +1,5 @@
 using Game.Gameplay;
 using Game.Gameplay.AI;
-using Game.Gameplay.Noise;
 using UnityEngine;
 
 namespace Game.Gameplay

@@ -1,5 +1,3 @@
-using Game.Debugging;
-using Game.Gameplay.Noise;
 using UnityEngine;
 
 namespace Game.Gameplay

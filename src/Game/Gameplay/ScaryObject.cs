@@ -16,7 +16,8 @@ namespace Game.Gameplay
             Immediate,
             Often,
             Normal,
-            Rare
+            Rare,
+            Once
         }
 
         [SerializeField]

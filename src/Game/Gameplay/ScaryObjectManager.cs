@@ -1,6 +1,3 @@
-using Quavanix;
-using extensions;
-using Messaging;
 using UnityEngine;
 using System.Collections.Generic;
 

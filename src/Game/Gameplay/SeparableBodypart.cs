@@ -1,5 +1,4 @@
 using UnityEngine;
-using extensions;
 
 namespace Game.Gameplay
 {

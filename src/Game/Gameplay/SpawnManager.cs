@@ -1,5 +1,3 @@
-using extensions;
-using Messaging;
 using System.Collections.Generic;
 using UnityEngine;
 

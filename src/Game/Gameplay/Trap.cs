@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Messaging;
 using System;
 
 namespace Game.Gameplay
