@@ -11,10 +11,17 @@ namespace Host
 {
     public static partial class Scenes
     {
+        /// <summary>The gamepad build (--gamepad): the House InputController is of type Gamepad.</summary>
+        public static bool Gamepad;
+
         public static void Register(GameHost host)
         {
+            Gamepad = host.Gamepad;
             SceneManager.Register("Login", Login);
             SceneManager.Register("StartScreen", StartScreen);
+            SceneManager.Register("NintendoStartScene", NintendoStartScene);
+            SceneManager.Register("House", House);
+            SceneManager.Register("Sandbox", Sandbox);
         }
 
         static void Login()
