@@ -63,13 +63,13 @@ namespace Host
                 case "hold": Input.SetButton(w[1], true); break;
                 case "release": Input.SetButton(w[1], false); break;
                 case "mouse": Input.SetButton("mouse" + w[1], w[2] == "down"); break;
-                case "axis": Input.SetAxis(w[1], F(w[2])); break;
+                case "axis": Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), F(w[w.Length - 1])); break;
                 case "move": Joystick(true).SetTouch(new Vector2(F(w[1]), F(w[2])), false); break;
                 case "look": Joystick(false).SetTouch(new Vector2(F(w[1]), F(w[2])), true); Frame(); break;
                 case "tap": Tap(w[1]); break;
                 case "touch": Touch(w[1], w[2] == "down"); break;
                 case "set": Set(w[1], w[2]); break;
-                case "show": Show(); break;
+                case "show": if (w.Length > 1) Pose(w[1]); else Show(); break;
                 default: throw new ArgumentException("unknown command: " + w[0]);
             }
         }
@@ -134,6 +134,12 @@ namespace Host
             else go.GetComponent<Toggle>().isOn = value == "on";
         }
 
+        static void Pose(string name)
+        {
+            Transform t = Find(name).transform;
+            Engine.Output("  " + name + " at " + t.position + " rotation " + t.eulerAngles);
+        }
+
         /// <summary>Prints the scene, each active UI element with its text or state, and the player.</summary>
         public void Show()
         {
@@ -157,6 +163,7 @@ namespace Host
                 case Slider s: return s.value.ToString("0.##", CultureInfo.InvariantCulture);
                 case Dropdown d: return d.options.Count > 0 ? "\"" + d.options[d.value].text + "\" (" + d.value + " of " + d.options.Count + ")" : "empty";
                 case Text t: return "\"" + t.text.Replace("\n", "\\n") + "\"";
+                case Image i when i.GetComponent<Selectable>() == null: return "image";
                 default: return null;
             }
         }

@@ -56,6 +56,8 @@ namespace Host
             Button("ButtonGooglePlus", mainMenu, click, on("RedirectToGooglePlus", null));
             Button("ButtonFacebook", mainMenu, click, on("RedirectToFacebook", null));
             Button("ButtonYouTube", mainMenu, click, on("RedirectToYouTube", null));
+            Button("ButtonAD", mainMenu, click, frontend.ShowAD);
+            Button("ButtonQuit", mainMenu, click, frontend.ExitGame);
             Set(frontend, "m_DefaultView", mainMenu);
 
             GameObject options = Obj("GameOptionsView", frontend);
@@ -91,8 +93,7 @@ namespace Host
             return Engine.Prefab(() =>
             {
                 GameObject loading = Obj("LoadingScreen");
-                Text("TextLoading", loading.transform, "Loading");
-                Add<HDK_LoadingScreen>(loading);
+                Add<HDK_LoadingScreen>(loading, "m_Status", Text("TextLoading", loading.transform, "Loading"));
                 return loading;
             });
         }

@@ -130,9 +130,10 @@ public static class Extensions
 
     /// <summary>
     /// The T on the first descendant (or the component's own object) named childName; null when
-    /// there is none.
+    /// there is none. Inactive ones count unless told otherwise: views look up their children while
+    /// they are still inactive.
     /// </summary>
-    public static T GetComponentInChildren<T>(this Component component, string childName, bool includeInactive = false) where T : Component
+    public static T GetComponentInChildren<T>(this Component component, string childName, bool includeInactive = true) where T : Component
     {
         foreach (Transform child in component.GetComponentsInChildren<Transform>(includeInactive))
         {

@@ -91,9 +91,14 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         m_Target.Set(type, collider, position, distance);
     }
 
+    /// <summary>
+    /// Also forgets that the target was reached, so a target set next is reported on arrival even
+    /// where the machine stands.
+    /// </summary>
     public void ClearTarget()
     {
         m_Target.Clear();
+        m_IsTargetReached = false;
     }
 
     protected void ClearAllTargets()
@@ -113,9 +118,9 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// The current waypoint of the network, which also becomes the target; the first is picked at
-    /// random and increment moves on to the next one. Without waypoints it is the machine's own
-    /// position.
+    /// The current waypoint of the network, which also becomes the target; the first call gives
+    /// the first waypoint and increment moves on to the next one. Without waypoints it is the
+    /// machine's own position.
     /// </summary>
     public Vector3 GetWaypointPosition(bool increment)
     {
@@ -127,7 +132,7 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
 
         if (m_CurrentWaypoint < 0 || m_CurrentWaypoint >= count)
         {
-            m_CurrentWaypoint = Random.Range(0, count);
+            m_CurrentWaypoint = 0;
         }
         else if (increment)
         {
@@ -149,13 +154,17 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
         _animator = GetComponent<Animator>();
         _navAgent = GetComponent<NavMeshAgent>();
 
-        // The body collider is the first solid one; the sensor sphere is a trigger.
+        // The body collider is the first solid one; the sensor, unless set, the first trigger
+        // sphere.
         foreach (Collider collider in GetComponents<Collider>())
         {
-            if (!collider.isTrigger)
+            if (!collider.isTrigger && _collider == null)
             {
                 _collider = collider;
-                break;
+            }
+            else if (collider.isTrigger && m_Sensor == null)
+            {
+                m_Sensor = collider as SphereCollider;
             }
         }
 

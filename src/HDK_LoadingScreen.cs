@@ -28,15 +28,15 @@ public class HDK_LoadingScreen : LoadingScreen
     private IEnumerator Load_Coroutine(string sceneName)
     {
         AsyncOperation loading = SceneManager.LoadSceneAsync(sceneName);
+        // Resumed after each frame's physics step: the loaded objects' Start (where GameScene reads
+        // StartSceneName) has run by then, and their first Update, which needs the scene
+        // initialized, has not.
         while (!loading.isDone)
         {
             SetProgress(loading.progress);
-            yield return null;
+            yield return new WaitForFixedUpdate();
         }
         SetProgress(1f);
-
-        // One frame for the loaded objects' Start, where GameScene reads StartSceneName.
-        yield return null;
 
         IScene scene = FindScene(sceneName);
         if (scene != null)

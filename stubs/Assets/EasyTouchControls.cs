@@ -1,6 +1,8 @@
 // Stand-in for the Easy Touch Controls asset package (ETCBase, ETCJoystick, ETCInput): not the
 // package's code, written from the game's calls. A joystick's value comes from the host (the
 // on-screen stick or a look drag) or from the Unity input axes named in unityAxisX/unityAxisY.
+// A movement joystick's axes with gravity pull its CharacterController down every frame, in the
+// same Move as the stick's motion.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +14,7 @@ public class ETCAxis
     public string name;
     public float speed = 1f;
     public float sensitivity = 1f;
+    public float gravity;
     public Transform directTransform;
     public string unityAxis;
 }
@@ -61,23 +64,28 @@ public class ETCJoystick : ETCBase
         {
             if (m_Moving) onMoveEnd.Invoke();
             m_Moving = false;
-            return;
         }
-        if (!m_Moving) onMoveStart.Invoke();
-        m_Moving = true;
-        onMove.Invoke(value);
+        else
+        {
+            if (!m_Moving) onMoveStart.Invoke();
+            m_Moving = true;
+            onMove.Invoke(value);
+        }
 
         if (isMovement)
         {
             Transform body = axisX.directTransform ?? axisY.directTransform;
             if (body == null) return;
-            Vector3 motion = body.right * value.x * axisX.speed + body.forward * value.y * axisY.speed;
+            Vector3 motion = (body.right * value.x * axisX.speed + body.forward * value.y * axisY.speed) * tmSpeed * Time.deltaTime;
             CharacterController controller = body.GetComponent<CharacterController>();
-            motion *= tmSpeed * Time.deltaTime;
-            if (controller != null) controller.Move(motion);
-            else body.position += motion;
+            if (controller == null) body.position += motion;
+            else
+            {
+                motion += Vector3.down * (axisX.gravity + axisY.gravity) * Time.deltaTime;
+                if (motion != Vector3.zero) controller.Move(motion);
+            }
         }
-        else
+        else if (value != Vector2.zero)
         {
             if (axisX.directTransform != null) axisX.directTransform.Rotate(0, value.x * axisX.sensitivity, 0);
             if (axisY.directTransform != null) axisY.directTransform.Rotate(-value.y * axisY.sensitivity, 0, 0);

@@ -249,6 +249,7 @@ namespace UnityEngine
                 IEnumerator top = m_Stack.Peek();
                 if (!top.MoveNext())
                 {
+                    if (Done) return;
                     m_Stack.Pop();
                     if (m_Stack.Count == 0) Finish();
                     continue;

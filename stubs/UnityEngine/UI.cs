@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the UI (CanvasGroup, CanvasRenderer, RectTransform and
-// UnityEngine.UI: Graphic, Text, Image, Selectable, Button, Toggle, Slider, Dropdown). Not Unity's
+// UnityEngine.UI: Graphic, Text, Image, Selectable, Button, Toggle, ToggleGroup, Slider, Dropdown). Not Unity's
 // code: written from the game's calls. Widgets keep their state and raise their events; nothing
 // is drawn. What is seen of a graphic: color.a * canvasRenderer.GetAlpha() * the parents'
 // CanvasGroup alphas.
@@ -142,6 +142,7 @@ namespace UnityEngine.UI
     {
         bool m_IsOn;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+        public ToggleGroup group { get; set; }
 
         public bool isOn
         {
@@ -150,6 +151,8 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
+                if (value && group != null && group.isActiveAndEnabled)
+                    foreach (Toggle t in Object.FindObjectsOfType<Toggle>()) if (t != this && t.group == group) t.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
@@ -161,6 +164,9 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { InternalToggle(); }
         public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
+
+    /// <summary>Toggles of one group: turning one on turns the others off.</summary>
+    public class ToggleGroup : UIBehaviour { }
 
     public class Slider : Selectable
     {

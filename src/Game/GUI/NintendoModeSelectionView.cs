@@ -24,7 +24,9 @@ namespace Game.GUI
 		[SerializeField]
 		CharacterData	m_CharacterNormal;
 
+		[SerializeField]
 		UnityEngine.UI.Button	m_ButtonNormal;
+		[SerializeField]
 		UnityEngine.UI.Button	m_ButtonDark;
 
 		[SerializeField]

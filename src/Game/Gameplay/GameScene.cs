@@ -46,6 +46,7 @@ namespace Game.Gameplay
             // difficulty. The director then uses its own serialized difficulty.
             if (screen == null)
             {
+              UserSettings.GameMode = EGameMode.DEBUG;
               UserSettings.SetDifficulty(EDifficulty.DEBUG);
               StartCoroutine(StartScene_Coroutine());
               return;
