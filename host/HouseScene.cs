@@ -42,7 +42,23 @@ namespace Host
             HouseItems(h);
             HouseFrontend(h);
             Add<Reklamy>(Obj("Reklama")).tag = "Reklama";
+            HouseInteraction(h);
+            HouseHiding(h);
+            HouseHunt(h);
+            HouseWeapons(h);
+            HouseScares(h);
+            HousePause(h);
+            HouseNpcs(h);
         }
+
+        // The parts each later job adds, in a file of its own (HouseInteraction.cs, ...).
+        static partial void HouseInteraction(HouseParts h);
+        static partial void HouseHiding(HouseParts h);
+        static partial void HouseHunt(HouseParts h);
+        static partial void HouseWeapons(HouseParts h);
+        static partial void HouseScares(HouseParts h);
+        static partial void HousePause(HouseParts h);
+        static partial void HouseNpcs(HouseParts h);
 
         static void HousePlayer(HouseParts h)
         {
@@ -166,20 +182,18 @@ namespace Host
             Box("FloorEast", hall, new Vector3(3, -0.05f, -3), new Vector3(6, 0.1f, 6)).tag = "Tiles";
             Box("Floor", living, new Vector3(-3, -0.05f, 3), new Vector3(6, 0.1f, 6)).tag = "Wood";
             Box("Floor", kitchen, new Vector3(3, -0.05f, 3), new Vector3(6, 0.1f, 6)).tag = "Tiles";
-            float[][] walls =
+            float[] walls = { -6, -6, 6, -6, -6, 6, 6, 6, -6, -6, -6, 6, 6, -6, 6, 6, -6, 0, -1.6f, 0, -0.4f, 0, 0.4f, 0, 1.6f, 0, 6, 0, 0, 0, 0, 4.4f, 0, 5.6f, 0, 6 };
+            for (int i = 0; i < walls.Length; i += 4)
             {
-                new float[] { -6, -6, 6, -6 }, new float[] { -6, 6, 6, 6 }, new float[] { -6, -6, -6, 6 }, new float[] { 6, -6, 6, 6 },
-                new float[] { -6, 0, -1.6f, 0 }, new float[] { -0.4f, 0, 0.4f, 0 }, new float[] { 1.6f, 0, 6, 0 },
-                new float[] { 0, 0, 0, 4.4f }, new float[] { 0, 5.6f, 0, 6 },
-            };
-            foreach (float[] w in walls)
-                Box("Wall", house.transform, new Vector3(w[0] + w[2], 3, w[1] + w[3]) / 2, new Vector3(w[2] - w[0] + 0.2f, 3, w[3] - w[1] + 0.2f));
+                float x0 = walls[i], z0 = walls[i + 1], x1 = walls[i + 2], z1 = walls[i + 3];
+                Box("Wall", house.transform, new Vector3(x0 + x1, 3, z0 + z1) / 2, new Vector3(x1 - x0 + 0.2f, 3, z1 - z0 + 0.2f));
+            }
             Box("Stairs", hall, new Vector3(-3, 1.05f, -1), new Vector3(2, 0.1f, 2));
             Box("Table", hall, new Vector3(3, 1.05f, -1), new Vector3(2, 0.1f, 2));
             Point<PlayerSpawnPoint>("PlayerSpawn", hall, -3, 0.9f, -5, 0);
             Point<PlayerSpawnPoint>("PlayerSpawn", hall, 3, 0.9f, -5, 0);
-            Point<EnemySpawnPoint>("EnemySpawn", kitchen, 4, 0, 4.5f, 180);
             Point<EnemySpawnPoint>("EnemySpawn", living, -4, 0, 4.5f, 180);
+            Point<EnemySpawnPoint>("EnemySpawn", kitchen, 4, 0, 4.5f, 180);
             Point<EnemySpawnPoint>("EnemySpawn", kitchen, 1, 0, 5, 270);
         }
 
@@ -190,10 +204,10 @@ namespace Host
                 Set(Point<ItemSpawnPoint>("KeySpot", h.Rooms[room], x, 0.1f, z, 0), "m_AllowedItems", new[] { "key" });
             foreach (var (room, x, z) in new[] { ("Hall", 0f, -3f), ("Kitchen", 1f, 1f), ("LivingRoom", -1f, 5f) })
                 Point<ItemSpawnPoint>("ItemSpot", h.Rooms[room], x, 0.1f, z, 0);
-            foreach (var (name, id, spawned, x, z) in new[] { ("Key", "key", true, -1f, -5.5f), ("Hammer", "hammer", true, 0f, -5.5f),
-                ("Teddy", "teddy", true, 1f, -5.5f), ("Vase", "vase", false, -5.5f, 5.5f) })
+            foreach (var (name, id, spawned, room, x, z) in new[] { ("Key", "key", true, "Hall", -1f, -5.5f), ("Hammer", "hammer", true, "Hall", 0f, -5.5f),
+                ("Teddy", "teddy", true, "Hall", 1f, -5.5f), ("Vase", "vase", false, "LivingRoom", -5.5f, 5.5f) })
             {
-                GameObject item = Obj(name, h.Rooms[x < -5 ? "LivingRoom" : "Hall"], new Vector3(x, 0.1f, z));
+                GameObject item = Obj(name, h.Rooms[room], new Vector3(x, 0.1f, z));
                 item.layer = LayerMask.NameToLayer("Interact");
                 Add<BoxCollider>(item).size = Vector3.one * 0.2f;
                 Add<Rigidbody>(item);

@@ -25,6 +25,10 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static event Action BeforeFixedStep;
         internal static void Print(string line) { Output(line); }
+        internal static void LogException(Exception e)
+        {
+            Print("[error] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+        }
 
         internal static bool IsBuilding { get { return s_Building > 0; } }
 
@@ -89,7 +93,12 @@ namespace UnityEngine
             int n = m.GetParameters().Length;
             object result;
             try { result = m.Invoke(target, args.Take(n).Concat(Enumerable.Repeat<object>(null, Math.Max(0, n - args.Length))).ToArray()); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e)
+            {
+                // As in Unity, a script's exception is logged and the frame goes on.
+                LogException(e.InnerException);
+                return;
+            }
             if (result is IEnumerator routine && target is MonoBehaviour mb)
                 mb.StartCoroutine(routine);
         }
@@ -247,7 +256,15 @@ namespace UnityEngine
             {
                 if (!Owner || m_Stack.Count == 0) { Finish(); return; }
                 IEnumerator top = m_Stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e)
+                {
+                    Engine.LogException(e);
+                    Finish();
+                    return;
+                }
+                if (!more)
                 {
                     if (Done) return;
                     m_Stack.Pop();
