@@ -49,6 +49,7 @@ namespace Host
             HouseScares(h);
             HousePause(h);
             HouseNpcs(h);
+            HouseGamepad(h);
         }
 
         // The parts each later job adds, in a file of its own (HouseInteraction.cs, ...).
@@ -59,6 +60,7 @@ namespace Host
         static partial void HouseScares(HouseParts h);
         static partial void HousePause(HouseParts h);
         static partial void HouseNpcs(HouseParts h);
+        static partial void HouseGamepad(HouseParts h);
 
         static void HousePlayer(HouseParts h)
         {
@@ -112,7 +114,15 @@ namespace Host
             Animated(go, "Speed:Float", "Seeking:Int", "Feeding:Bool", "Attack:Int", "Crawling:Bool", "Hit:Trigger", "HitType:Int",
                 "Lower Body Damage:Int", "Upper Body Damage:Int", "Reanimate From Back:Trigger", "Reanimate From Front:Trigger",
                 "State:Int", "Taunt:Int", "Dead:Bool");
-            Add<HDK_AIZombieStateMachine>(go, "m_Sensor", sensor, "m_Eyes", Obj("Eyes", go.transform, new Vector3(0, 1.7f, 0)).transform);
+            Transform hips = Obj("Hips", go.transform).transform;
+            foreach (var (part, y, height) in new[] { ("Lower Body", 0.5f, 0.8f), ("Upper Body", 1.2f, 0.6f), ("Head", 1.66f, 0.32f) })
+            {
+                GameObject bone = Box(part, hips, new Vector3(0, y, 0), new Vector3(0.9f, height, 0.9f));
+                bone.tag = part;
+                bone.layer = LayerMask.NameToLayer("AI Body Part");
+                Add<Rigidbody>(bone).isKinematic = true;
+            }
+            Add<HDK_AIZombieStateMachine>(go, "m_Sensor", sensor, "m_Eyes", Obj("Eyes", go.transform, new Vector3(0, 1.7f, 0)).transform, "_rootBone", hips);
             Add<AIState_Taunt>(go);
             Add<HDK_AIZombieState_Pursuit>(go);
             Add<HDK_AIZombieState_Attack>(go);

@@ -231,20 +231,14 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
             _currentState.OnEnterState();
         }
 
+        // The state objects are compared, not the types: a state entered from outside (ClearState)
+        // may run under another type. A type without a state (such as Dead) is recorded while the
+        // current state keeps running.
         AIStateType newStateType = _currentState.OnUpdate();
-        if (newStateType == _currentStateType)
-        {
-            return;
-        }
-
-        // A type without a state (such as Dead) is recorded while the current state keeps running.
         HDK_AIState newState;
-        if (_states.TryGetValue(newStateType, out newState))
+        if (_states.TryGetValue(newStateType, out newState) && newState != _currentState)
         {
-            if (_currentState != null)
-            {
-                _currentState.OnExitState();
-            }
+            _currentState.OnExitState();
             newState.OnEnterState();
             _currentState = newState;
         }

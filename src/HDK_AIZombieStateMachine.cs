@@ -561,7 +561,6 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
                 this._currentState.OnExitState();
             }
             this._currentState = state;
-            this._currentStateType = AIStateType.Idle;
             this._currentState.OnEnterState();
         }
     }

@@ -3,8 +3,8 @@ using Game.Gameplay;
 using UnityEngine;
 
 /// <summary>
-/// Stands still for _maxDuration seconds once something caught its attention. A seen player starts
-/// the chase, with a taunt when one is ready; a heard sound is followed at once. Then, if
+/// Stands still for _maxDuration seconds once something caught its attention. A seen living player
+/// starts the chase, with a taunt when one is ready; a heard sound is followed at once. Then, if
 /// TargetLost planned another trap and the player still hides where a waypoint is free of traps,
 /// it searches there again; otherwise it goes back to its patrol.
 /// </summary>
@@ -52,7 +52,7 @@ public class HDK_AIZombieState_Alerted : HDK_AIZombieState
 			return AIStateType.Idle;
 		}
 
-		if(_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player)
+		if(_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player && Owner.GameplayDirector.Player.IsAlive)
 		{
 			_zombieStateMachine.SetTarget(_zombieStateMachine.VisualThreat);
 			return _zombieStateMachine.GetIsTauntReady() ? AIStateType.Taunt : AIStateType.Pursuit;

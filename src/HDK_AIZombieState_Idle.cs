@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Stands still for _idleTime seconds, then patrols. A seen player starts the chase, with a taunt
-/// when one is ready; a heard sound alerts it.
+/// Stands still for _idleTime seconds, then patrols. A seen living player starts the chase, with a
+/// taunt when one is ready; a heard sound alerts it.
 /// </summary>
 public class HDK_AIZombieState_Idle : HDK_AIZombieState
 {
@@ -43,7 +43,7 @@ public class HDK_AIZombieState_Idle : HDK_AIZombieState
 			return AIStateType.Idle;
 		}
 
-		if(_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player)
+		if(_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player && Owner.GameplayDirector.Player.IsAlive)
 		{
 			_zombieStateMachine.SetTarget(_zombieStateMachine.VisualThreat);
 			return _zombieStateMachine.GetIsTauntReady() ? AIStateType.Taunt : AIStateType.Pursuit;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Walks the machine's waypoints in turn at _speed, moving on to the next one on arrival. A seen
-/// player starts the chase, with a taunt when one is ready; a heard sound alerts it.
+/// living player starts the chase, with a taunt when one is ready; a heard sound alerts it.
 /// </summary>
 public class HDK_AIZombieState_Patrol : HDK_AIZombieState
 {
@@ -40,7 +40,7 @@ public class HDK_AIZombieState_Patrol : HDK_AIZombieState
 			return AIStateType.Idle;
 		}
 
-		if(_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player)
+		if(_zombieStateMachine.VisualThreat.type == AITargetType.Visual_Player && Owner.GameplayDirector.Player.IsAlive)
 		{
 			_zombieStateMachine.SetTarget(_zombieStateMachine.VisualThreat);
 			return _zombieStateMachine.GetIsTauntReady() ? AIStateType.Taunt : AIStateType.Pursuit;

@@ -162,8 +162,9 @@ public class HDK_AIZombieState_TargetLost : HDK_AIZombieState
 
 	void LoadWaypoints()
 	{
-		// With no hiding place the list is left as it is, and an empty list makes
-		// GetRandomWaypoint sample near the zombie.
+		// Refilled on each entry, so waypoints of an earlier hiding place are not visited again.
+		// With no hiding place the list stays empty, and GetRandomWaypoint samples near the zombie.
+		m_Waypoints.Clear();
 		if (m_PlayerTarget.HidingPlace == null) return;
 		foreach (AIWaypoint waypoint in m_PlayerTarget.HidingPlace.AIWaypoints)
 			m_Waypoints.Add(waypoint.Position);

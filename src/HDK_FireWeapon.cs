@@ -30,8 +30,9 @@ public class HDK_FireWeapon : MonoBehaviour
         Camera view = GetComponentInParent<Camera>();
         Transform aim = view != null ? view.transform : transform;
 
-        // Walls (Default) stop the shot; the AI's sensor and other triggers do not.
-        int layers = LayerMask.GetMask("Default", "AI Body Part");
+        // Walls (Default) and doors (Interact) stop the shot; the AI's sensor and other triggers
+        // do not.
+        int layers = LayerMask.GetMask("Default", "Interact", "AI Body Part");
         RaycastHit hit;
         if (!Physics.Raycast(aim.position, aim.forward, out hit, m_Range, layers, QueryTriggerInteraction.Ignore) || hit.rigidbody == null)
         {

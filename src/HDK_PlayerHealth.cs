@@ -1,13 +1,15 @@
+using System.Collections;
 using Game;
 using UnityEngine;
 
 /// <summary>
-/// The player's health. Reaching zero sends Player.Died once and leaves the health below zero,
-/// the mark Player uses to revive on respawn.
+/// The player's health. Reaching zero leaves it below zero, the mark Player uses to revive on
+/// respawn, and sends Player.Died once after a short delay.
 /// </summary>
 public class HDK_PlayerHealth : MonoBehaviour
 {
     [SerializeField] private float m_MaxHealth = 100f;
+    [SerializeField] private float m_DeathDelay = 1f;
 
     private float m_Health;
 
@@ -36,8 +38,15 @@ public class HDK_PlayerHealth : MonoBehaviour
             return;
         }
 
-        // Set before sending: the Died handlers respawn the player, which revives it.
+        // Died comes after m_DeathDelay, so what still runs on the dead player (the paralysis's
+        // forced look) ends before the Died handlers respawn it, which revives it.
         m_Health = -1f;
+        StartCoroutine(SendDied());
+    }
+
+    private IEnumerator SendDied()
+    {
+        yield return new WaitForSeconds(m_DeathDelay);
         Messages.Send(MessageID.Player.Died, this);
     }
 }

@@ -54,7 +54,7 @@ public class ETCJoystick : ETCBase
 
     private void Update()
     {
-        Vector2 value = m_Touch;
+        Vector2 value = m_Touch, drag = m_OneFrame ? m_Touch : Vector2.zero;
         if (!string.IsNullOrEmpty(axisX.unityAxis)) value.x += Input.GetAxis(axisX.unityAxis);
         if (!string.IsNullOrEmpty(axisY.unityAxis)) value.y += Input.GetAxis(axisY.unityAxis);
         if (m_OneFrame) m_Touch = Vector2.zero;
@@ -87,8 +87,10 @@ public class ETCJoystick : ETCBase
         }
         else if (value != Vector2.zero)
         {
-            if (axisX.directTransform != null) axisX.directTransform.Rotate(0, value.x * axisX.sensitivity, 0);
-            if (axisY.directTransform != null) axisY.directTransform.Rotate(-value.y * axisY.sensitivity, 0, 0);
+            // A drag turns by its size once; a held stick turns per second, as ETC's joystick axes do.
+            Vector2 turn = drag + (value - drag) * Time.deltaTime;
+            if (axisX.directTransform != null) axisX.directTransform.Rotate(0, turn.x * axisX.sensitivity, 0);
+            if (axisY.directTransform != null) axisY.directTransform.Rotate(-turn.y * axisY.sensitivity, 0, 0);
         }
     }
 }

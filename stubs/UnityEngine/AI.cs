@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: navigation (UnityEngine.AI). The whole ground is walkable:
-// sampled points are the points themselves, paths are straight and complete, agents walk
+// sampled points drop onto the ground below them, paths are straight and complete, agents walk
 // straight to their destination and enter an OffMeshLink when they pass its start on the way.
 // Not Unity's code.
 namespace UnityEngine.AI
@@ -17,9 +17,13 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
+        /// <summary>The point dropped onto Default-layer ground within maxDistance below it, else the point itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, hit = true };
+            RaycastHit ground;
+            Vector3 position = Physics.Raycast(sourcePosition + Vector3.up * 0.5f, Vector3.down, out ground, maxDistance + 0.5f, 1, QueryTriggerInteraction.Ignore)
+                ? ground.point : sourcePosition;
+            hit = new NavMeshHit { position = position, distance = Vector3.Distance(sourcePosition, position), hit = true };
             return true;
         }
     }

@@ -532,7 +532,7 @@ namespace UnityEngine
                             shift[axis] = d;
                             Bounds here = new Bounds(start.center + move, start.size), there = new Bounds(here.center + shift, start.size);
                             foreach (Bounds b in blockers)
-                                if (!Overlap(here, b, 0) && Overlap(there, b, 0))
+                                if (!Overlap(here, b, -1e-4f) && Overlap(there, b, 0))
                                 {
                                     d = d > 0 ? Mathf.Clamp(b.min[axis] - here.max[axis], 0, d) : Mathf.Clamp(b.max[axis] - here.min[axis], d, 0);
                                     v[axis] = 0;

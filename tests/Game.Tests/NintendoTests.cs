@@ -1,3 +1,7 @@
+using System.Linq;
+using Game.Gameplay;
+using Game.Settings;
+using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -75,6 +79,88 @@ namespace Game.Tests
             Assert.Contains("currentActivity.ShowPause()", output);
             Assert.Contains("TextStatus: \"30 %\"", output);
             Assert.EndsWith("[scene] House", output);
+        }
+
+        [Fact]
+        public void TheLoadedLevelWaitsForSubmitAndReturnsToTheStartSceneWhenItEnds()
+        {
+            var s = Difficulty("Normal");
+            string loaded = s.Run("press Submit\nwait 0.3\nshow");
+            Assert.Contains("TextPressToStart: \"Press to start\"", loaded);
+            Assert.DoesNotContain("TextRespawn", loaded);
+            Assert.Equal("NintendoStartScene", SceneKit.Get(Object.FindObjectOfType<GameScene>(), "m_StartScene"));
+            Assert.DoesNotContain("TextRespawn", s.Run("wait 1\nshow"));
+            string started = s.Run("press Submit\nwait 0.1\nshow");
+            Assert.Contains("TextRespawn: \"You woke up again. Attempt 1\"", started);
+            Assert.DoesNotContain("TextPressToStart", started);
+            Assert.Contains("[scene] NintendoStartScene", s.Run("wait 4\npress PauseMenu\nwait 0.1\ntap ButtonMainMenu\nwait 0.05"));
+        }
+
+        static Player Player { get { return Object.FindObjectOfType<Player>(); } }
+
+        static string Hint(Session s) { return s.Run("wait 0.1\nshow").Split('\n').FirstOrDefault(l => l.Contains("HintText")); }
+
+        [Fact]
+        public void GamepadPlayShowsHintsCrouchesInTheZoneHidesAndLooksThroughTheAssistant()
+        {
+            var s = new Session("House", null, "--gamepad");
+            s.Run("wait 4");
+            Assert.Null(Hint(s));
+            s.Run("axis Horizontal -1");
+            for (int i = 0; i < 30 && Player.Position.x > -4.9f; i++)
+                s.Run("wait 0.1");
+            s.Run("axis Horizontal 0");
+            Assert.Equal("  HintText: \"Hide\"", Hint(s));
+            s.Run("press Hide\nwait 3");
+            Assert.Equal("  HintText: \"Leave\"", Hint(s));
+            Assert.True(Player.IsHidden);
+            s.Run("press Hide\nwait 3\naxis Horizontal 1\nwait 0.45\naxis Horizontal 0");
+            Assert.Null(Hint(s));
+
+            s.Run("axis Vertical 1\nwait 0.4\naxis Vertical 0");
+            Assert.Equal("  HintText: \"Crouch\"", Hint(s));
+            s.Run("press Crouch");
+            Assert.Equal("  HintText: \"Stand up\"", Hint(s));
+            Assert.True(Player.IsCrouching);
+            s.Run("press Crouch\naxis Vertical -1\nwait 0.3\naxis Vertical 0");
+            Assert.Null(Hint(s));
+            Assert.DoesNotContain("ButtonCrouch", s.Run("show"));
+
+            float[] turns = new float[3];
+            foreach (int i in new[] { 0, 1, 2 })
+            {
+                float from = Player.transform.eulerAngles.y;
+                s.Run(i == 2 ? "axis LookX 0\nwait 0.1\naxis LookX 1\nwait 0.5" : "axis LookX 1\nwait 0.5");
+                turns[i] = Mathf.DeltaAngle(from, Player.transform.eulerAngles.y);
+            }
+            Assert.Equal(7.5f, turns[0], 0.6f);
+            Assert.Equal(13.5f, turns[1], 0.1f);
+            Assert.Equal(turns[0], turns[2], 0.6f);
+        }
+
+        static SensitivityAssistant Assistant(float maxOutput)
+        {
+            var settings = new SensitivityAssistantSettings { SpeedBoostAt = 0.9f, MaxOutput = maxOutput };
+            return new SensitivityAssistant(settings) { SensitivityBoost = 3f, SensitivityBoostAfter = 0.5f };
+        }
+
+        [Fact]
+        public void TheBoostGrowsOnlyPastTheThresholdAfterTheDelayAndDropsOnRelease()
+        {
+            var assistant = Assistant(500f);
+            Assert.Equal(12f, assistant.GetValue(15f, -0.8f, 1f), 4);
+            Assert.Equal(15f, assistant.GetValue(15f, 1f, 0.25f));
+            Assert.Equal(15f * 1.75f, assistant.GetValue(15f, 1f, 0.25f));
+            Assert.Equal(15f * 2.5f, assistant.GetValue(15f, -1f, 0.25f));
+            Assert.Equal(0f, assistant.GetValue(15f, 0f, 0.25f));
+            Assert.Equal(15f, assistant.GetValue(15f, 1f, 0.25f));
+        }
+
+        [Fact]
+        public void TheOutputIsCappedAtTheMaximumUnlessTheMaximumIsZero()
+        {
+            Assert.Equal(20f, Assistant(20f).GetValue(15f, 1.5f, 0f));
+            Assert.Equal(22.5f, Assistant(0f).GetValue(15f, 1.5f, 0f));
         }
     }
 }

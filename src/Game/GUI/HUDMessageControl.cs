@@ -18,8 +18,8 @@ namespace Game.GUI
             if (message == null) return;
             ResetControl();
             gameObject.SetActive(true);
-            m_DisplayTime = message.Delay + Time.timeSinceLevelLoad;
-            // For example, a 5 s delay at 20 s gives display time 25 and fade-out start 24.5 with
+            m_DisplayTime = message.DisplayTime + Time.timeSinceLevelLoad;
+            // For example, a 5 s display time at 20 s gives an end at 25 and fade-out start 24.5 with
             // the 0.5 s fade.
             m_FadeOutTime = m_DisplayTime - m_TextFadeTime;
             m_Text.text = LocalizationManager.Instance.GetText(message.TextID);

@@ -127,7 +127,7 @@ namespace Game.Gameplay
             // for the item's lifetime.
             if (!m_IsCollisionSet)
             {
-                Physics.IgnoreCollision(player.Collider, GetComponentInChildren<Collider>(), true);
+                Physics.IgnoreCollision(player.Collider, GetComponentInChildren<Collider>(true), true);
                 m_IsCollisionSet = true;
             }
         }

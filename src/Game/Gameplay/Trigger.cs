@@ -76,12 +76,12 @@ namespace Game.Gameplay
             if (GameplayDirector == null)
                 return;
 
-            m_Enter.SafeInvoke(this, other);
+            Enter.SafeInvoke(this, other);
         }
 
         protected virtual void OnTriggerExit(Collider other)
         {
-            m_Leave.SafeInvoke(this, other);
+            Leave.SafeInvoke(this, other);
         }
 
         protected virtual void OnTriggerStay(Collider other)
