@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
         static int s_Building;
         internal static bool InFrame;
-        internal static SceneManagement.Scene DefaultSceneForNewObjects = SceneManagement.Scene.Prefabs;
+        internal static SceneManagement.Scene DefaultSceneForNewObjects;
 
         /// <summary>Where the game's output goes (audio plays, URLs, logs); the host prints it.</summary>
         public static Action<string> Output = Console.WriteLine;

@@ -250,7 +250,7 @@ namespace UnityEngine
         {
             this.name = name;
             transform = (Transform)AttachComponent(typeof(Transform));
-            m_Scene = Engine.DefaultSceneForNewObjects;
+            m_Scene = Engine.IsBuilding ? Engine.DefaultSceneForNewObjects : SceneManagement.SceneManager.GetActiveScene();
             Engine.Register(this);
             foreach (Type t in components)
                 AddComponent(t);

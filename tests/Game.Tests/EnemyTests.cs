@@ -126,7 +126,7 @@ namespace Game.Tests
 
             s = House(-3.3f, -5, 270, -4.8f, -5, 90);
             Player.UseHidingPlace(Object.FindObjectOfType<HidingPlace>());
-            s.Run("wait 2");
+            s.Run("wait 1.5");
             Assert.Equal(AIStateType.Idle, State);
             Assert.Equal(AITargetType.None, Brain.VisualThreat.type);
             Assert.False(Player.IsParalyzed);
