@@ -14,10 +14,10 @@ namespace UnityEngine
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
 
-        /// <summary>Called each frame: loading advances to 0.9, then activates once allowed.</summary>
+        /// <summary>Called each frame: loading advances to 0.9 in a second, then activates once allowed.</summary>
         internal bool Tick()
         {
-            progress = Math.Min(0.9f, progress + 0.3f);
+            progress = Math.Min(0.9f, progress + 0.9f * Time.unscaledDeltaTime);
             if (progress >= 0.9f && allowSceneActivation && !m_Activated)
             {
                 m_Activated = true;

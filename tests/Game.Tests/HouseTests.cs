@@ -16,11 +16,11 @@ namespace Game.Tests
         public void PlayFadesToTheLoadingScreenWhichStartsTheLevel()
         {
             var s = new Session("StartScreen");
-            s.Run("wait 1.5\ntap ButtonNormal\ntap ButtonPlay\nwait 0.07");
-            Assert.True(GameObject.Find("StartScreen").GetComponent<AudioSource>().volume < 1f);
+            s.Run("wait 1.5\ntap ButtonNormal\ntap ButtonPlay\nwait 0.5");
+            Assert.InRange(GameObject.Find("StartScreen").GetComponent<AudioSource>().volume, 0.4f, 0.6f);
             Assert.True(GameObject.Find("BlackFade").GetComponent<CanvasGroup>().alpha > 0f);
-            Assert.Contains("TextLoading: \"30", s.Run("show"));
-            string output = s.Run("wait 0.5\nshow");
+            Assert.Contains("TextLoading: \"42 %\"", s.Run("show"));
+            string output = s.Run("wait 1\nshow");
             Assert.Contains("[scene] House", output);
             Assert.Contains("TextRespawn: \"You woke up again. Attempt 1\"", output);
             Assert.Null(Object.FindObjectOfType<HDK_LoadingScreen>());

@@ -75,17 +75,17 @@ namespace Game.Tests
         public void SubmitCallsTheActivityAndTheLoadingScreenShowsProgressAndLoadsHouse()
         {
             var s = Difficulty("Dark");
-            string output = s.Run("press Submit\nwait 0.04\nshow\nwait 0.07");
+            string output = s.Run("press Submit\nwait 0.3\nshow\nwait 0.8");
             Assert.Contains("currentActivity.ShowPause()", output);
-            Assert.Contains("TextStatus: \"30 %\"", output);
-            Assert.EndsWith("[scene] House", output);
+            Assert.Contains("TextStatus: \"27 %\"", output);
+            Assert.Contains("[scene] House", output);
         }
 
         [Fact]
         public void TheLoadedLevelWaitsForSubmitAndReturnsToTheStartSceneWhenItEnds()
         {
             var s = Difficulty("Normal");
-            string loaded = s.Run("press Submit\nwait 0.3\nshow");
+            string loaded = s.Run("press Submit\nwait 1.1\nshow");
             Assert.Contains("TextPressToStart: \"Press to start\"", loaded);
             Assert.DoesNotContain("TextRespawn", loaded);
             Assert.Equal("NintendoStartScene", SceneKit.Get(Object.FindObjectOfType<GameScene>(), "m_StartScene"));
