@@ -54,8 +54,8 @@ namespace Game
 
         public float MovementSpeed
         {
-            get => m_MovementControl.tmSpeed;
-            set => m_MovementControl.tmSpeed = value;
+            get => ETCInput.GetAxisSpeed(GetVerticalMovementAxisName());
+            set => SetMovementSpeed(value);
         }
 
         /// <summary>

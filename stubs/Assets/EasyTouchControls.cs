@@ -37,7 +37,6 @@ public class ETCJoystick : ETCBase
 
     /// <summary>true: moves axisX/axisY's transforms through their CharacterController; false: turns them (look).</summary>
     public bool isMovement = true;
-    public float tmSpeed = 1f;
     public UnityEvent onMoveStart = new UnityEvent();
     public OnMoveHandler onMove = new OnMoveHandler();
     public UnityEvent onMoveEnd = new UnityEvent();
@@ -76,7 +75,7 @@ public class ETCJoystick : ETCBase
         {
             Transform body = axisX.directTransform ?? axisY.directTransform;
             if (body == null) return;
-            Vector3 motion = (body.right * value.x * axisX.speed + body.forward * value.y * axisY.speed) * tmSpeed * Time.deltaTime;
+            Vector3 motion = (body.right * value.x * axisX.speed + body.forward * value.y * axisY.speed) * Time.deltaTime;
             CharacterController controller = body.GetComponent<CharacterController>();
             if (controller == null) body.position += motion;
             else
@@ -111,6 +110,12 @@ public static class ETCInput
     {
         ETCAxis axis = Find(axisName);
         if (axis != null) axis.speed = speed;
+    }
+
+    public static float GetAxisSpeed(string axisName)
+    {
+        ETCAxis axis = Find(axisName);
+        return axis != null ? axis.speed : 0f;
     }
 
     public static void SetAxisSensitivity(string axisName, float sensitivity)

@@ -107,10 +107,13 @@ namespace Game.Tests
             s.Run("move 0 -1\nwait 1.5\nmove 0 0\nwait 0.3\ntap ButtonCrouch\nwait 0.1");
             Assert.Equal(1.8f, Player.CharacterController.height);
             Assert.Equal(0.9f, Player.Position.y, 3);
-            Assert.Equal(2f, Object.FindObjectOfType<InputController>().MovementSpeed);
-            from = Player.Position;
-            s.Run("move 0 -1\nwait 0.1\nmove 0 0");
-            Assert.True(At(from - new Vector3(0, 0, 0.8f), Player.Position));
+            foreach (int step in new[] { 1, -1 })
+            {
+                from = Player.Position;
+                s.Run($"move 0 {step}\nwait 0.1\nmove 0 0");
+                Assert.True(At(from + new Vector3(0, 0, 0.8f * step), Player.Position));
+                s.Run("tap ButtonCrouch\nwait 0.3\ntap ButtonCrouch\nwait 0.1");
+            }
         }
 
         [Fact]
