@@ -66,6 +66,7 @@ public class CharacterMotor : MonoBehaviour
         if (isGrounded && inputJump)
         {
             velocity.y = Mathf.Sqrt(2f * movement.gravity * movement.jumpHeight);
+            movingPlatform.activePlatform = null;
         }
 
         m_Controller.Move(velocity * Time.deltaTime);

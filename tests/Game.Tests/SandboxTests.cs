@@ -25,7 +25,7 @@ namespace Game.Tests
             Assert.Equal(offset, capsule.position.x - platform.position.x, 3);
             Assert.Equal(0.25f, capsule.position.y, 3);
 
-            s.Run("hold Jump\nwait 0.1\nrelease Jump");
+            s.Run("press Jump\nwait 0.1");
             Assert.Null(motor.movingPlatform.activePlatform);
             float x = capsule.position.x;
             s.Run("wait 0.4");
