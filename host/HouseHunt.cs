@@ -47,7 +47,7 @@ namespace Host
             kitchenDoor.GetComponent<BoxCollider>().isTrigger = true;
 
             var gate = Usable<OpenableInteractiveObject>("Gate", hall, -1, 2.6f, 0, new Vector3(1.2f, 0.6f, 0.2f), door, "m_ItemNameTextID", 250, "m_AttractEnemyChance", 1f,
-                "m_OpenSound", Clip("GateUp"), "m_CloseSound", Clip("GateDown"));
+                "m_AttractivePoint", Zone("GateAttractivePoint", hall, new Vector3(-1, 0, 0), Vector3.one * 0.2f).transform, "m_OpenSound", Clip("GateUp"), "m_CloseSound", Clip("GateDown"));
             gate.GetComponent<Animator>().SetBool("open", true);
             Add<KillZone>(Zone("KillZone", hall, new Vector3(-1, 1, 1.4f), new Vector3(1.2f, 2, 2.8f)), "m_Activator", gate);
 

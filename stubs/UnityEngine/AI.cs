@@ -17,14 +17,13 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        /// <summary>The point dropped onto Default-layer ground within maxDistance below it, else the point itself.</summary>
+        /// <summary>The point dropped onto Default-layer ground within maxDistance below it; false when there is none.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             RaycastHit ground;
-            Vector3 position = Physics.Raycast(sourcePosition + Vector3.up * 0.5f, Vector3.down, out ground, maxDistance + 0.5f, 1, QueryTriggerInteraction.Ignore)
-                ? ground.point : sourcePosition;
-            hit = new NavMeshHit { position = position, distance = Vector3.Distance(sourcePosition, position), hit = true };
-            return true;
+            bool found = Physics.Raycast(sourcePosition + Vector3.up * 0.5f, Vector3.down, out ground, maxDistance + 0.5f, 1, QueryTriggerInteraction.Ignore);
+            hit = new NavMeshHit { position = ground.point, distance = Vector3.Distance(sourcePosition, ground.point), hit = found };
+            return found;
         }
     }
 

@@ -290,6 +290,12 @@ namespace Game.Tests
                 Assert.True(Enemy.IsAlive);
                 Assert.False(Brain.animator.GetBool("Dead"));
                 Assert.Equal(AIStateType.Idle, State);
+
+                Assert.Contains("[audio] Gate: one-shot GateUp", s.Run("press Interact\nwait 0.1"));
+                Put(3, -5);
+                s.Run("wait 5");
+                Assert.True(Vector3.Distance(new Vector3(-1, 0, 0), Enemy.Position) < 1.5f);
+                Assert.Equal(0f, Enemy.Position.y);
             }
             finally
             {
