@@ -109,7 +109,7 @@ namespace UnityEngine
             get
             {
                 if (s_Values == null)
-                    s_Values = File.Exists(s_Path)
+                    s_Values = File.Exists(s_Path) && new FileInfo(s_Path).Length > 0
                         ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(s_Path))
                         : new Dictionary<string, JsonElement>();
                 return s_Values;
