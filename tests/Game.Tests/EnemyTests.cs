@@ -165,6 +165,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADoorItCannotUseHoldsItOnTheLinkUntilItCan()
+        {
+            var s = House(1, 5, 270);
+            var door = Find<OpenableInteractiveObject>("KitchenDoor");
+            SceneKit.Set(door, "m_IsUsableByAI", false);
+            s.Run("wait 2.5");
+            Assert.True(Enemy.NavMeshAgent.isOnOffMeshLink && !door.IsOpen);
+            SceneKit.Set(door, "m_IsUsableByAI", true);
+            Assert.Contains("[audio] KitchenDoor: one-shot KitchenDoorOpen", s.Run("wait 0.2"));
+        }
+
+        [Fact]
         public void CatchingThePlayerKillsItAndTheNextRoundShowsTheRevivePanelWhoseButtonResumes()
         {
             var s = House(1, 5, 270, -0.4f, 5, 0);

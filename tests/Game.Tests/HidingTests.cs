@@ -107,6 +107,14 @@ namespace Game.Tests
             s.Run("touch HUDTrapEscapeControl down\nwait 3.2");
             Assert.False(Player.IsInsideTrap);
             Assert.Contains("ButtonHide: button", s.Run("show"));
+
+            s.Run("press Hide\nwait 2.1");
+            Assert.True(Player.IsHidden);
+            Trap hiddenIn = Object.FindObjectOfType<TrapsManager>().SpawnTrap(new Vector3(Player.Position.x, 0.1f, Player.Position.z));
+            s.Run("wait 0.1");
+            hiddenIn.Deactivate();
+            s.Run("wait 0.1");
+            Assert.False(Player.IsInsideTrap || Input.IsMovementControlEnabled);
         }
     }
 }

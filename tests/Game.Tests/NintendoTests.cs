@@ -119,6 +119,14 @@ namespace Game.Tests
 
             s.Run("axis Vertical 1\nwait 0.4\naxis Vertical 0");
             Assert.Equal("  HintText: \"Crouch\"", Hint(s));
+            int enters = 0;
+            Messages.Subscribe(MessageID.Hint.ZoneEnter, this, (sender, data) => enters++);
+            var zombie = Object.FindObjectOfType<Enemy>();
+            Vector3 spawn = zombie.Position;
+            zombie.TeleportTo(new Vector3(-2.2f, 0, -0.2f));
+            s.Run("wait 0.1");
+            zombie.TeleportTo(spawn);
+            Assert.Equal(0, enters);
             s.Run("press Crouch");
             Assert.Equal("  HintText: \"Stand up\"", Hint(s));
             Assert.True(Player.IsCrouching);

@@ -55,8 +55,11 @@ namespace Game.Tests
             s.Run("wait 1.1");
             Assert.True(prisoner.Animator.GetBool("Walk") && prisoner.Position.x > -3.9f);
             Assert.Equal(ECommandType.Move, Command(butcher));
-            Assert.True(butcher.Position.x < 3.5f && butcher.NavMeshAgent.isStopped);
-            Assert.Contains("[audio] Prisoner(Clone) 1: one-shot PrisonerScream", s.Run("wait 1.4"));
+            float x = butcher.Position.x;
+            Assert.True(x < 4f && butcher.NavMeshAgent.isStopped);
+            s.Run("wait 0.1");
+            Assert.Equal(x - 0.6f, butcher.Position.x, 2);
+            Assert.Contains("[audio] Prisoner(Clone) 1: one-shot PrisonerScream", s.Run("wait 1.3"));
             Assert.True(prisoner.Animator.GetBool("Scare"));
             Vector3 toShed = GameObject.Find("ShedDoor").transform.position - prisoner.Position;
             Assert.True(Vector3.Angle(prisoner.Forward, new Vector3(toShed.x, 0, toShed.z)) < 10f);
@@ -92,7 +95,7 @@ namespace Game.Tests
             Assert.True(Vector3.Angle(head.GetComponent<Rigidbody>().velocity, toThrow) < 5f);
             Assert.Equal(Vector3.zero, Part<Rigidbody>(prisoner, "Hips/Chest").velocity);
 
-            string deaths = s.Run("wait 3.1");
+            string deaths = s.Run("wait 3.3");
             NPC chained = Npc("Prisoner(Clone) 0");
             Assert.Contains("[audio] Prisoner(Clone) 0: one-shot PrisonerDeath", deaths);
             Vector3 toThrowC = GameObject.Find("MarkThrowC").transform.position - chained.Position;
@@ -116,7 +119,7 @@ namespace Game.Tests
             s.Run("wait 1.5");
             Assert.True(At(spring.transform.position, chest.position) && chest.position.x > 2f);
 
-            s.Run("wait 1.2");
+            s.Run("wait 1.4");
             Assert.Null(spring.connectedBody);
             Assert.Equal((0f, 0.05f), (chest.drag, chest.angularDrag));
             Assert.Contains(butcher, Pool);
@@ -136,7 +139,7 @@ namespace Game.Tests
         {
             var s = Scene();
             NPC butcher = Npc("Butcher(Clone)");
-            Assert.Contains("[audio] Prisoner(Clone) 0: play PrisonerLoop loop", s.Run("wait 7.75"));
+            Assert.Contains("[audio] Prisoner(Clone) 0: play PrisonerLoop loop", s.Run("wait 8"));
             NPC chained = Npc("Prisoner(Clone) 0");
             Assert.True(At(GameObject.Find("ChainedSpawn").transform.position, chained.Position));
             Assert.Empty(Pool);

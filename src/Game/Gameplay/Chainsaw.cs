@@ -75,7 +75,7 @@ namespace Game.Gameplay
             float value = isUp ? 1f : -1f;
             // Moves toward the target at 1 volume unit per second. Going from 1.0 to 0.4 takes
             // about 0.6 s.
-            Audio.volume = Mathf.Clamp(Audio.volume + m_FadeOutSpeed * Time.deltaTime * value, 0f, m_VolumeMax);
+            Audio.volume = Mathf.Clamp(Audio.volume + m_FadeOutSpeed * Time.deltaTime * value, isUp ? 0f : toVolume, isUp ? toVolume : m_VolumeMax);
         }
         private IEnumerator Sounds_Coroutine()
         {

@@ -143,6 +143,11 @@ namespace Game.Gameplay
                 }
             }
 
+            if (trigger == null)
+            {
+                return;
+            }
+
             Gizmos.color = new Color(0f, 255f, 0f, 0.25f);
             Gizmos.matrix = Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale);
             Gizmos.DrawCube(trigger.center, trigger.size);

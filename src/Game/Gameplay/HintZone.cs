@@ -30,11 +30,12 @@ namespace Game.Gameplay
         protected override void OnTriggerEnter(Collider other)
         {
             base.OnTriggerEnter(other);
-            m_IsEnterReported = false;
             if (!other.CompareTag("Player"))
             {
                 return;
             }
+
+            m_IsEnterReported = false;
 
             IsPlayerInside = true;
 

@@ -205,6 +205,7 @@ namespace Game.Gameplay
         void IGameplayObject.Deinitialize()
         {
             OnDeinitialized();
+            m_IsInitialized = false;
         }
 
         /// <summary>
@@ -335,12 +336,12 @@ namespace Game.Gameplay
 
         private void ActivateRemoteControl(Agent agent)
         {
-            // Finished children are skipped, and each one fires through RemoteInteraction without
-            // its own checks.
+            // Empty slots and finished children are skipped, and each one fires through
+            // RemoteInteraction without its own checks.
             for (int i = 0; i < m_RemotelyControlledItems.SafeLength(); i++)
             {
                 InteractiveObject interactiveObject = m_RemotelyControlledItems[i];
-                if (interactiveObject.IsFinished)
+                if (interactiveObject == null || interactiveObject.IsFinished)
                 {
                     continue;
                 }

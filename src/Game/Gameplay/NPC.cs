@@ -249,10 +249,12 @@ namespace Game.Gameplay
 		{
 			OffMeshLinkData data = NavMeshAgent.currentOffMeshLinkData;
 				
-			OpenableInteractiveObject io = data.offMeshLink.GetComponentInChildren<OpenableInteractiveObject>();
+			OpenableInteractiveObject io = data.offMeshLink == null ? null : data.offMeshLink.GetComponentInChildren<OpenableInteractiveObject>();
 
+			// The field is cleared a frame later, once OnUpdate has stored this coroutine in it.
 			if ( io == null || !io.IsUsableByAI )
 			{
+				yield return null;
 				m_OffMeshLinkCoroutine = null;
 				yield break;
 			}
@@ -260,14 +262,15 @@ namespace Game.Gameplay
 			// Open it if it is closed; give up if the interaction fails
 			if ( io.IsOpen )
 			{
-				// An open door is traversed here and then again below, so the traversal runs twice
-				// in a row.
+				// An open door is traversed here, once.
 				yield return TraverseOffMeshLink( data );
+				yield break;
 			}
 			else if ( !io.Interact( this ) )
 			{
 				// A failed interaction must clear the field, or OnUpdate would never start another
 				// traversal.
+				yield return null;
 				m_OffMeshLinkCoroutine = null;
 				yield break;
 			}

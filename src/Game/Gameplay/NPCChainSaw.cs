@@ -13,9 +13,9 @@ namespace Game.Gameplay
         public void StartEffect()
         {
             m_IsEffectRunning = true;
-            // Effects are switched off when contact starts, and OnUpdate restarts any that have
+            // Effects are switched on when contact starts, and OnUpdate restarts any that have
             // finished.
-            SetEffectActive( false );
+            SetEffectActive( true );
         }
         
         public void StopEffect()
@@ -28,8 +28,7 @@ namespace Game.Gameplay
             base.OnStart();
 
             m_Effects = GetComponentsInChildren<GameplayEffect>();
-            // Runs once at start; from then on OnStart and StartEffect both leave the effects
-            // inactive.
+            // Runs once at start; from then on StartEffect switches the effects on.
             SetEffectActive( true );
         }
 

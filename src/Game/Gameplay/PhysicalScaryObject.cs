@@ -50,7 +50,8 @@ namespace Game.Gameplay
 			// Additionally it may be possible to add physical forces
 			Rigidbody body = data.GameObject.GetComponent<Rigidbody>();
 			
-			if ( body == null )
+			// Without a force point there is no direction to push in.
+			if ( body == null || data.ForcePoint == null )
 			{
 				return;
 			}

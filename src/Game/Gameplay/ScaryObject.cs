@@ -286,7 +286,7 @@ namespace Game.Gameplay
             // Compares on the ground plane, so height differences do not matter.
             var dirPointObject = lookAtPos.To2D() - camPos.To2D();
 
-            var dot = Vector3.Dot(camForward.normalized, dirPointObject.normalized);
+            var dot = Vector3.Dot(camForward.To2D().normalized, dirPointObject.normalized);
 
             // Dot 0.5 is about 60 degrees either side of forward; 0.7 is about 45.
             var minDot = m_IsDirectionOnly ? .5f : .7f;

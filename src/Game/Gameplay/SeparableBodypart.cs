@@ -47,6 +47,10 @@ namespace Game.Gameplay
             Activate(ToHide, true);
             Activate(ToShow, false);
 
+            // The original pose comes back first, so a rebuilt joint anchors the part there.
+            transform.localPosition = m_OriginalPosition;
+            transform.localRotation = m_OriginalRotation;
+
             // A broken CharacterJoint is destroyed by Unity, so it is rebuilt here and reconnected
             // to the body stored at initialize.
             if (m_CharacterJoint == null)
@@ -56,9 +60,6 @@ namespace Game.Gameplay
             }
 
             SetJointBreakeForce(Mathf.Infinity);
-
-            transform.localPosition = m_OriginalPosition;
-            transform.localRotation = m_OriginalRotation;
         }
 
         private void Activate(GameObject[] array, bool isActive)

@@ -76,6 +76,8 @@ namespace Game.Gameplay
 
             if (data == null)
             {
+                // A frame later, so the handle that OnActivate stores is the one cleared.
+                yield return null;
                 ForceStop();
                 yield break;
             }

@@ -137,9 +137,13 @@ namespace Game.Gameplay
 
             m_Player = collider.GetComponentInParent<Player>();
 
-            // Hidden players are stored as the victim but not caught, and the trap stays armed for
+            // Hidden players are not caught nor kept as the victim, and the trap stays armed for
             // later entries.
-            if (m_Player.IsHidden) return;
+            if (m_Player.IsHidden)
+            {
+                m_Player = null;
+                return;
+            }
 
             PlayAnimation();
 

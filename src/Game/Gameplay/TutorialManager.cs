@@ -148,10 +148,9 @@ namespace Game.Gameplay
             if (IsTutorialFinished)
                 return;
 
-            // m_StartDelay itself counts down, so the configured delay is used up during the first
-            // run.
-            m_StartDelay -= Time.deltaTime;
-            if (m_StartDelay > 0.0f)
+            // m_StartTime counts down from the delay set at each start of gameplay.
+            m_StartTime -= Time.deltaTime;
+            if (m_StartTime > 0.0f)
                 return;
 
             SetNextTutorial();
@@ -433,9 +432,9 @@ namespace Game.Gameplay
         {
             m_IsInPickupZone = false;
 
-            // Assumes an Enter with a collectable came first, since the reference is dereferenced
-            // without a check.
-            m_CollectableInRange.Shine(false);
+            // A Leave without an Enter carrying a collectable finds no reference to switch off.
+            if (m_CollectableInRange != null)
+                m_CollectableInRange.Shine(false);
             m_CollectableInRange = null;
         }
 

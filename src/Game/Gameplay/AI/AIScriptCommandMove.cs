@@ -29,15 +29,14 @@ namespace Game.Gameplay.AI
             
             Vector3 direction = Data.Destination.position - Owner.Position;
 
-            // Stops within 1 m of the destination; the step is scaled by the remaining vector, so
-            // the NPC slows as it gets closer.
+            // Stops within 1 m of the destination; the NPC moves at a steady speed until then.
             if (direction.magnitude < 1f)
             {
                 IsFinished = true;
                 return;
             }
 
-            Owner.Position += direction * m_Speed * deltaTime;
+            Owner.Position += direction.normalized * m_Speed * deltaTime;
         }
         #endregion
     }
