@@ -197,6 +197,7 @@ namespace Game.Tests
             Assert.Contains("[android] com.unity3d.player.UnityPlayer.currentActivity.ShowPause()", round);
             Assert.Contains("TextRespawn: \"You woke up again. Attempt 2\"", round);
             Assert.Contains("TextRevive: \"You woke up again. Attempt 2,请谨慎行动.\"", round);
+            Assert.Equal(Color.white, Object.FindObjectOfType<Game.GUI.RespawnView>().transform.Find("Background").GetComponent<CanvasRenderer>().GetColor());
             Assert.Equal(2, Director.Attempt);
             Assert.Equal(new Vector3(-4, 0, 4.5f), Enemy.Position);
             Assert.False(door.IsOpen);

@@ -75,7 +75,8 @@ namespace Game.Tests
         public void SubmitCallsTheActivityAndTheLoadingScreenShowsProgressAndLoadsHouse()
         {
             var s = Difficulty("Dark");
-            string output = s.Run("press Submit\nwait 0.3\nshow\nwait 0.8");
+            string output = s.Run("press Submit\nwait 0.3\nshow\nkey Space\nwait 0.8");
+            Assert.DoesNotContain("[error]", output);
             Assert.Contains("currentActivity.ShowPause()", output);
             Assert.Contains("TextStatus: \"27 %\"", output);
             Assert.Contains("[scene] House", output);

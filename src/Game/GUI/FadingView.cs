@@ -61,6 +61,9 @@ namespace Game.GUI
 
             IsFadeOutClosing = false;
 
+            // Clears the tint left by an earlier fade-out's cross-fade.
+            m_Background.CrossFadeColor(Color.white, 0f, true, true);
+
             // With no fade-in duration the background goes straight to the target colour.
             if (m_FadeInDuration <= 0)
             {
@@ -113,6 +116,10 @@ namespace Game.GUI
             m_CurrentTime = 0f;
             m_IsFadingOut = true;
 
+            // A graphic cross-fade toward the start colour is also started, on top of the manual
+            // lerp.
+            m_Background.CrossFadeColor(m_FromColor, m_FadeOutDuration, true, true);
+
             if (m_FadeOutDuration <= 0)
             {
                 m_Background.color = m_FromColor;
@@ -142,10 +149,6 @@ namespace Game.GUI
             // start colour.
             m_Background.color = Color.Lerp(m_ToColor, m_FromColor, m_CurrentTime);
             m_CurrentTime += m_FadeOutDuration <= 0f ? 10f : Time.deltaTime / m_FadeOutDuration;
-
-            // A graphic cross-fade toward the start colour is also started each frame, on top of
-            // the manual lerp.
-            m_Background.CrossFadeColor(m_FromColor, m_FadeOutDuration, true, true);
 
             OnAlphaChanged(m_Background.color.a);
             

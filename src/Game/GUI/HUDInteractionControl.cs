@@ -83,6 +83,10 @@ namespace Game.GUI
 				{
 					ShowHint();
 				}
+				else
+				{
+					HideHint();
+				}
 			}
 			
 			// An empty item name keeps the label as it is, not cleared.

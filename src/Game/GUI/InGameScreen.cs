@@ -350,6 +350,7 @@ namespace Game.GUI
         /// </summary>
         private void UpdateCrouchState()
         {
+            if (Frontend.GameplayDirector == null) { return; }
             if (!Frontend.GameplayDirector.IsGameRunning) { return; }
 
             var player = Frontend.GameplayDirector.Player;

@@ -59,7 +59,7 @@ namespace Game.GUI
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Space))
+            if (Input.GetKeyDown(KeyCode.Space) && m_isWaitingForStart)
             {
                 Debug.Log("11");
                 StartGame();
