@@ -50,10 +50,11 @@ public class CharacterMotorJump: MonoBehaviour{
 
 					// support jumping velocity when leaving a platform
 					if (GetComponent<CharacterController>().isGrounded == false){
-						// Airborne, the last velocity minus the platform body's velocity is added.
-						// This needs a Rigidbody on the platform.
+						// Airborne, the last velocity minus the platform body's velocity is added; a
+						// platform without a Rigidbody has no body velocity.
+						Rigidbody platformBody = motor.movingPlatform.activePlatform.gameObject.GetComponent<Rigidbody>();
 						motor.movingPlatform.platformVelocity +=
-							lastVelocity - motor.movingPlatform.activePlatform.gameObject.GetComponent<Rigidbody>().velocity;
+							lastVelocity - (platformBody != null ? platformBody.velocity : Vector3.zero);
 					}
 				}
 				motor.movingPlatform.lastMatrix = motor.movingPlatform.activePlatform.localToWorldMatrix;

@@ -231,9 +231,8 @@ public abstract class HDK_AIStateMachine : MonoBehaviour
             _currentState.OnEnterState();
         }
 
-        // The state objects are compared, not the types: a state entered from outside (ClearState)
-        // may run under another type. A type without a state (such as Dead) is recorded while the
-        // current state keeps running.
+        // The state objects are compared, not the types. A type without a state (such as Dead) is
+        // recorded while the current state keeps running.
         AIStateType newStateType = _currentState.OnUpdate();
         HDK_AIState newState;
         if (_states.TryGetValue(newStateType, out newState) && newState != _currentState)

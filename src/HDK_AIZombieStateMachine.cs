@@ -561,6 +561,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
                 this._currentState.OnExitState();
             }
             this._currentState = state;
+            this._currentStateType = AIStateType.Idle;
             this._currentState.OnEnterState();
         }
     }
@@ -640,6 +641,18 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         if (_useDeadAnimation)
         {
             ResetDeadAnimation();
+
+            // The agent and collider that Kill switched off come back with the health; the state
+            // is entered again when the Reanimated message respawns the owner.
+            if (_navAgent)
+            {
+                _navAgent.enabled = true;
+            }
+
+            if (_collider)
+            {
+                _collider.enabled = true;
+            }
             yield break;
         }
 
@@ -662,16 +675,16 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
             snapShot.rotation = snapShot.transform.rotation;
         }
 
-        // Head, mean-feet and hip positions are read while the ragdoll pose still holds.
-        // LateUpdate uses them to place and orient the body.
+        // Head, mean-feet and (with a root bone) hip positions are read while the ragdoll pose
+        // still holds. LateUpdate uses them to place and orient the body.
         _ragdollHeadPosition = _animator.GetBoneTransform(HumanBodyBones.Head).position;
         _ragdollFeetPosition = (_animator.GetBoneTransform(HumanBodyBones.LeftFoot).position + _animator.GetBoneTransform(HumanBodyBones.RightFoot).position) * 0.5f;
-        _ragdollHipPosition = _rootBone.position;
-
         _animator.enabled = true;
 
         if (_rootBone != null)
         {
+            _ragdollHipPosition = _rootBone.position;
+
             float align = 0.0f;
             switch (_rootBoneAlignment)
             {

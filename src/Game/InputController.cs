@@ -95,9 +95,11 @@ namespace Game
 
         public void Deinitialize()
         {
-            // Clears every onMove listener, including ones added by other callers, but leaves the
+            // Clears every onMove listener, including ones added by other callers, and the
             // onMoveStart and onMoveEnd listeners added in Initialize.
             m_MovementControl.onMove.RemoveAllListeners();
+            m_MovementControl.onMoveStart.RemoveListener(OnMoveStart);
+            m_MovementControl.onMoveEnd.RemoveListener(OnMoveEnd);
         }
 
         public void RegisterMoveListener(UnityAction<Vector2> onMove)

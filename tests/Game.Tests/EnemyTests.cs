@@ -303,6 +303,7 @@ namespace Game.Tests
                 Assert.True(Enemy.IsAlive);
                 Assert.False(Brain.animator.GetBool("Dead"));
                 Assert.Equal(AIStateType.Idle, State);
+                Assert.True(Enemy.GetComponent<CapsuleCollider>().enabled);
 
                 Assert.Contains("[audio] Gate: one-shot GateUp", s.Run("press Interact\nwait 0.1"));
                 Put(3, -5);
