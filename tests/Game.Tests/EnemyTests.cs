@@ -182,7 +182,7 @@ namespace Game.Tests
             var s = House(1, 5, 270, -0.4f, 5, 0);
             var door = Find<OpenableInteractiveObject>("KitchenDoor");
             door.ForceOpen();
-            Trap trap = Director.TrapsManager.SpawnTrap(new Vector3(3, 0, -3));
+            Trap trap = Director.TrapsManager.SpawnTrap(new Vector3(-0.4f, 0, 5));
             string caught = s.Run("wait 0.2\nshow");
             Assert.True(Player.IsParalyzed);
             Assert.Equal(AIStateType.Attack, State);
@@ -201,7 +201,7 @@ namespace Game.Tests
             Assert.Equal(2, Director.Attempt);
             Assert.Equal(new Vector3(-4, 0, 4.5f), Enemy.Position);
             Assert.False(door.IsOpen);
-            Assert.False(trap.IsActive);
+            Assert.False(trap.IsActive || Director.InputController.IsMovementControlEnabled);
             Assert.True(Player.IsAlive);
             Assert.Equal(0f, Time.timeScale);
             s.Run("tap ButtonRevive");

@@ -77,6 +77,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HidingAndLeavingAtOnceLeavesAUseButtonThatDoesNothing()
+        {
+            var s = new Session("House");
+            s.Run("wait 4\nmove -1 0\nwait 0.5\nmove 0 0\nlook -3 0\nwait 0.3\ntap ButtonHide\nwait 2.2\ntap ButtonHide\nwait 0.5");
+            Assert.Contains("ButtonUse: button", s.Run("tap ButtonHide\nwait 0.034\ntap ButtonHide\nwait 0.04\nshow"));
+            Assert.DoesNotContain("[error]", s.Run("tap ButtonUse"));
+        }
+
+        [Fact]
         public void TheLinkedScareRunsOnHidingAndHoldsThePlayerInsideUntilItEnds()
         {
             var s = AtTheWardrobe();

@@ -55,6 +55,9 @@ namespace Game.GUI
 		{
 			base.OnButtonClicked();
 
+            // As in OnUpdate, taps are ignored while no target is set.
+            if (m_Interaction == null) return;
+
             // Ignores taps for BUTTON_REACTIVATION_DELAY (0.5 s) after the last accepted one, so a
             // double tap triggers once. The gamepad path does not go through this check.
             if (m_ButtonReactivationTime > 0)

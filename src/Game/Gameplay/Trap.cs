@@ -72,10 +72,11 @@ namespace Game.Gameplay
 
         public void Despawn()
         {
-            // Lets go of a caught player before the despawn animation starts.
+            // Lets go of a caught player before the despawn animation starts; one being killed
+            // keeps its movement off.
             if(m_Player != null)
             {
-                m_Player.EnableMovement();
+                if (!m_Player.IsParalyzed) m_Player.EnableMovement();
                 m_Player.IsInsideTrap = false;
                 m_Player = null;
             }
