@@ -165,13 +165,13 @@ namespace Game.Gameplay
             }
             m_RigidBody.isKinematic = isKinematic;
         }
-        protected void SetIsColiderEnabled(bool isEnabled)
+        protected void SetIsTrigger(bool isTrigger)
         {
             if (m_Collider == null)
             {
                 return;
             }
-            m_Collider.isTrigger = isEnabled;
+            m_Collider.isTrigger = isTrigger;
         }
         private void EnableShining(bool enable, bool force = false)
         {

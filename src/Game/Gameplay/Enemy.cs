@@ -182,25 +182,25 @@ namespace Game.Gameplay
         private IEnumerator TraverseOffMeshLink_Coroutine()
         {
             var data = NavMeshAgent.currentOffMeshLinkData;
-            var object3d = data.offMeshLink == null ? null : data.offMeshLink.GetComponentInChildren<OpenableInteractiveObject>();
+            var door = data.offMeshLink == null ? null : data.offMeshLink.GetComponentInChildren<OpenableInteractiveObject>();
             // A link without a door usable by AI is not traversed, and the agent stays on the
             // link. The field is cleared a frame later, once OnUpdate has stored this coroutine in
             // it, so that a later frame retries.
-            if (object3d == null || !object3d.IsUsableByAI)
+            if (door == null || !door.IsUsableByAI)
             {
                 yield return null;
                 m_OffMeshLinkCoroutine = null;
                 yield break;
             }
 
-            if (object3d.IsOpen)
+            if (door.IsOpen)
             {
                 yield return TraverseOffMeshLink(data);
             }
             else
             {
                 // If the door refuses to open, traversal is abandoned for this attempt.
-                if (!object3d.Interact(this))
+                if (!door.Interact(this))
                 {
                     yield return null;
                     m_OffMeshLinkCoroutine = null;

@@ -26,8 +26,8 @@ namespace Game.Gameplay
         {
             m_Director = director;
 
-            var value = director.GameMode == m_GameMode;
-            SetActive(value);
+            bool isActive = director.GameMode == m_GameMode;
+            SetActive(isActive);
         }
 
         void IGameplayObject.Deinitialize()

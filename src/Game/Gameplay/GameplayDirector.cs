@@ -25,7 +25,7 @@ namespace Game.Gameplay
 
         [SerializeField] private InteractiveObject m_FinalObject;
 
-        private float m_MesageTime;
+        private float m_MessageTime;
 
         public GameScene Scene { get; private set; }
 
@@ -316,24 +316,24 @@ namespace Game.Gameplay
             }
 
             // Schedules only the head of the queue, relative to level load.
-            m_MesageTime = Time.timeSinceLevelLoad + m_Messages[0].Delay;
+            m_MessageTime = Time.timeSinceLevelLoad + m_Messages[0].Delay;
         }
 
         private void TrySendMessage()
         {
             // Zero or less means nothing is scheduled. After a send this becomes float.MinValue,
             // so the next message waits for the next round start.
-            if (m_MesageTime <= 0.0f)
+            if (m_MessageTime <= 0.0f)
             {
                 return;
             }
 
-            if (m_MesageTime > Time.timeSinceLevelLoad)
+            if (m_MessageTime > Time.timeSinceLevelLoad)
             {
                 return;
             }
 
-            m_MesageTime = float.MinValue;
+            m_MessageTime = float.MinValue;
 
             var data = m_Messages[0];
             m_Messages.RemoveAt(0);
@@ -354,22 +354,22 @@ namespace Game.Gameplay
 
                 obj.Initialize(this);
 
-                var item = obj as InteractiveObject;
-                if (item != null)
+                var interactiveObject = obj as InteractiveObject;
+                if (interactiveObject != null)
                 {
-                    m_InteractiveObjects.Add(item);
+                    m_InteractiveObjects.Add(interactiveObject);
                 }
 
-                var ditem = obj as DifficultyControlledItem;
-                if (ditem != null)
+                var difficultyItem = obj as DifficultyControlledItem;
+                if (difficultyItem != null)
                 {
-                    m_DifficultyItems.Add(ditem);
+                    m_DifficultyItems.Add(difficultyItem);
                 }
 
-                var sitem = obj as ScaryObject;
-                if (sitem != null)
+                var scaryObject = obj as ScaryObject;
+                if (scaryObject != null)
                 {
-                    m_ScaryObjects.Add(sitem);
+                    m_ScaryObjects.Add(scaryObject);
                 }
             }
         }

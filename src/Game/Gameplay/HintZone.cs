@@ -39,12 +39,12 @@ namespace Game.Gameplay
 
             IsPlayerInside = true;
 
-            if (IsBLockedByInteraction())
+            if (IsBlockedByInteraction())
             {
                 return;
             }
 
-            ReportHitZoneEnter();
+            ReportHintZoneEnter();
         }
 
         protected override void OnTriggerExit(Collider other)
@@ -57,7 +57,7 @@ namespace Game.Gameplay
 
             IsPlayerInside = false;
             // When blocked, no exit is sent; this matches an entry that was also held back.
-            if (IsBLockedByInteraction())
+            if (IsBlockedByInteraction())
             {
                 return;
             }
@@ -82,20 +82,20 @@ namespace Game.Gameplay
                 return;
             }
 
-            if (IsBLockedByInteraction())
+            if (IsBlockedByInteraction())
             {
                 return;
             }
 
-            ReportHitZoneEnter();
+            ReportHintZoneEnter();
         }
 
-        private bool IsBLockedByInteraction()
+        private bool IsBlockedByInteraction()
         {
             return m_FinishedInteraction != null && !m_FinishedInteraction.IsFinished;
         }
 
-        private void ReportHitZoneEnter()
+        private void ReportHintZoneEnter()
         {
             Messages.Send(MessageID.Hint.ZoneEnter, this);
             m_IsEnterReported = true;

@@ -105,12 +105,12 @@ namespace Game.Gameplay
             m_MoveVector = moveVector;
 
             // Any non-zero y, either sign, counts as walking.
-            bool b = m_MoveVector.y > 0;
-            bool f = m_MoveVector.y < 0;
+            bool isMovingForward = m_MoveVector.y > 0;
+            bool isMovingBackward = m_MoveVector.y < 0;
             m_IsWalkingRight = m_MoveVector.x > 0;
             m_IsWalkingLeft = m_MoveVector.x < 0;
 
-            m_IsWalking = b || f;
+            m_IsWalking = isMovingForward || isMovingBackward;
 
         }
 

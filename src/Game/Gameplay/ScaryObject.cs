@@ -64,7 +64,7 @@ namespace Game.Gameplay
         /// <summary>
         /// Only timed objects can expire; a zero duration never counts as expired.
         /// </summary>
-        public bool IsExpired { get { return m_Duration > 0 && m_EndTime <= 0; } }
+        public bool IsExpired { get { return m_Duration > 0 && m_RemainingTime <= 0; } }
 
         [Header("Look At")]
         [SerializeField]
@@ -101,7 +101,7 @@ namespace Game.Gameplay
         private int m_MaxActivations;
         private int m_CurrentActivations;
 
-        private float m_EndTime;
+        private float m_RemainingTime;
 
         private Trigger[] m_Triggers;
 
@@ -145,7 +145,7 @@ namespace Game.Gameplay
 
             // Counted before OnActivate, so overrides already see the new count.
             ++m_CurrentActivations;
-            m_EndTime = m_Duration;
+            m_RemainingTime = m_Duration;
 
             OnActivate(collider);
 
@@ -181,7 +181,7 @@ namespace Game.Gameplay
 
         public void Deactivate()
         {
-            m_EndTime = 0;
+            m_RemainingTime = 0;
             OnDeactivate();
         }
 
@@ -229,12 +229,12 @@ namespace Game.Gameplay
         {
             base.OnUpdate();
 
-            if (m_EndTime <= 0)
+            if (m_RemainingTime <= 0)
             {
                 return;
             }
 
-            m_EndTime -= Time.deltaTime;
+            m_RemainingTime -= Time.deltaTime;
         }
 
         protected virtual void OnTriggerActivatorEnter(Trigger trigger, Collider other)
@@ -291,7 +291,7 @@ namespace Game.Gameplay
             // Dot 0.5 is about 60 degrees either side of forward; 0.7 is about 45.
             var minDot = m_IsDirectionOnly ? .5f : .7f;
 
-            return !(dot < minDot);
+            return dot >= minDot;
         }
 
         private void OnDrawGizmos()

@@ -142,11 +142,11 @@ namespace Game.Gameplay
             if (enemyCondition.MinDistance <= 0f && !enemyCondition.IsDifferentFloor) return true;
 
             var enemyPos = enemy.Position;
-            float otherFloor = Mathf.Abs((enemyPos - GameplayDirector.SpawnManager.Player.Position).y);
+            float heightDifference = Mathf.Abs((enemyPos - GameplayDirector.SpawnManager.Player.Position).y);
 
             // Different floor, no need to calculate distance
-            bool isDifferentFloor = enemyCondition.IsDifferentFloor && otherFloor < 1.6f;
-            if (isDifferentFloor) return false;
+            bool isOnSameFloor = enemyCondition.IsDifferentFloor && heightDifference < 1.6f;
+            if (isOnSameFloor) return false;
 
             // Check distance
             bool isInMinDistance = Vector3.Distance(enemyPos, GameplayDirector.Player.Position) < enemyCondition.MinDistance;

@@ -185,19 +185,19 @@ namespace Game.Gameplay
 
         private void LoadSpawnPoints(SpawnPoint[] spawnPoints)
         {
-            LoaItemSpawnPoints(spawnPoints);
+            LoadItemSpawnPoints(spawnPoints);
 
             // Item points were already sorted, so each remaining point goes to the enemy list or,
             // failing that, the player list.
-            foreach (var item in spawnPoints)
+            foreach (var spawnPoint in spawnPoints)
             {
-                if (item is ItemSpawnPoint) continue;
-                if (m_EnemySpawnPoints.AddNotNull(item as EnemySpawnPoint)) continue;
-                m_PlayerSpawnPoints.AddNotNull(item as PlayerSpawnPoint);
+                if (spawnPoint is ItemSpawnPoint) continue;
+                if (m_EnemySpawnPoints.AddNotNull(spawnPoint as EnemySpawnPoint)) continue;
+                m_PlayerSpawnPoints.AddNotNull(spawnPoint as PlayerSpawnPoint);
             }
         }
 
-        private void LoaItemSpawnPoints(SpawnPoint[] spawnPoints)
+        private void LoadItemSpawnPoints(SpawnPoint[] spawnPoints)
         {
             int i = spawnPoints.SafeLength();
             while (i-- > 0)
