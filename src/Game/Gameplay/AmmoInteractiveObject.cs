@@ -9,7 +9,7 @@ namespace Game.Gameplay
         [SerializeField] private int m_RefillAmmount = 1;
         protected override void OnTake(Player player)
         {
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             // A refill of at least one is always given, e.g. 0 or -3 becomes 1.
             int ammoRefill = Mathf.Max(1, m_RefillAmmount);
             player.WeaponManager.AddAmmos(ammoRefill, true);

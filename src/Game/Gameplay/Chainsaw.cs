@@ -71,7 +71,7 @@ namespace Game.Gameplay
             {
                 return;
             }
-            bool isUp = toVolume <= Audio.volume ? false : true;
+            bool isUp = toVolume > Audio.volume;
             float value = isUp ? 1f : -1f;
             // Moves toward the target at 1 volume unit per second. Going from 1.0 to 0.4 takes
             // about 0.6 s.
@@ -79,7 +79,7 @@ namespace Game.Gameplay
         }
         private IEnumerator Sounds_Coroutine()
         {
-            yield return (new WaitForSeconds(1f));
+            yield return new WaitForSeconds(1f);
             // Waits for the owner to be alive, so the running loop begins only after spawn or
             // respawn.
             while (!Owner.IsAlive)
@@ -94,7 +94,7 @@ namespace Game.Gameplay
             PlaySound(m_Sounds.Stop, false);
             // The audio stops only after the stop clip has played out. Clearing the handle then
             // halts the per-frame fading.
-            yield return (new WaitForSeconds(m_Sounds.Stop.length));
+            yield return new WaitForSeconds(m_Sounds.Stop.length);
             Audio.Stop();
             m_Coroutine = null;
         }

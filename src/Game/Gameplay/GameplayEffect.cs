@@ -63,7 +63,7 @@ namespace Game.Gameplay
             m_Duration -= Time.deltaTime;
             // Deactivates only once the remaining time drops below zero. For example, with a
             // lifetime of 1 s at 0.02 s per frame, that happens on about the 51st frame.
-            if (m_Duration > 0.0f || m_Duration == 0.0f)
+            if (m_Duration >= 0.0f)
             {
                 return;
             }

@@ -95,7 +95,7 @@ namespace Game.Gameplay
         private void ScanForInteraction()
         {
             List<InteractiveObject> interactiveObjects = m_Player.GameplayDirector.InteractiveObjects;
-            Component camera = m_Player.Camera;
+            Camera camera = m_Player.Camera;
             Vector3 fromPosition = camera.transform.position;
             Vector3 forward = camera.transform.forward;
             for (int i = 0; i < interactiveObjects.SafeCount(); i++)
@@ -164,7 +164,7 @@ namespace Game.Gameplay
         /// </summary>
         private void UpdateActiveInteractionState()
         {
-            Component camera = m_Player.Camera;
+            Camera camera = m_Player.Camera;
             Vector3 fromPosition = camera.transform.position;
             Vector3 forward = camera.transform.forward;
             Vector3 direction = m_ActiveInteraction.Position - fromPosition;
@@ -298,7 +298,7 @@ namespace Game.Gameplay
         /// </summary>
         private InteractiveObject GetTargetLookingAt()
         {
-            Component camera = m_Player.Camera;
+            Camera camera = m_Player.Camera;
             Vector3 fromPosition = camera.transform.position;
             Vector3 forward = camera.transform.forward;
             RaycastHit raycastHit;
@@ -394,7 +394,7 @@ namespace Game.Gameplay
             }
 
             List<InteractiveObject> interactiveObjects = m_Player.GameplayDirector.InteractiveObjects;
-            Component camera = m_Player.Camera;
+            Camera camera = m_Player.Camera;
             Vector3 fromPosition = camera.transform.position;
             Vector3 forward = camera.transform.forward;
 

@@ -313,8 +313,7 @@ namespace Game.Gameplay
             // direction on the ground plane.
             Quaternion from = Quaternion.LookRotation(transform.forward.To2D());
             Quaternion to = Quaternion.LookRotation(spawnPoint.Forward.To2D());
-            Quaternion target = Quaternion.RotateTowards(from, to, 360);
-            transform.rotation = target;
+            transform.rotation = Quaternion.RotateTowards(from, to, 360);
 
         }
 
@@ -353,18 +352,15 @@ namespace Game.Gameplay
             var duration = 1.0f;
 
             var targetDir = toTransform.position - transform.position;
-            // angle is not used afterwards.
-            var angle = Vector3.Angle(Forward.normalized, targetDir);
-
             ResetPlayerCamera();
 
             while (!isRotated && duration > 0)
             {
                 transform.rotation = RotateToDirection(targetDir, Time.deltaTime);
 
-                var angleR = Vector3.Angle(Forward.To2D(), targetDir.To2D());
+                var angle = Vector3.Angle(Forward.To2D(), targetDir.To2D());
 
-                isRotated = angleR < 10f;
+                isRotated = angle < 10f;
 
                 duration -= Time.deltaTime;
 

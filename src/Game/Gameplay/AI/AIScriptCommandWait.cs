@@ -92,9 +92,9 @@ namespace Game.Gameplay.AI
         /// </summary>
         private bool IsLookingAtPoint()
         {
-            Component target = m_Player.Camera;
-            Vector3 cameraPos = target.transform.position;
-            Vector3 cameraForward = target.transform.forward;
+            Camera camera = m_Player.Camera;
+            Vector3 cameraPos = camera.transform.position;
+            Vector3 cameraForward = camera.transform.forward;
             Vector3 npcPosition = GetOwnerPosition();
             // The direction is flattened through To2D so height differences are ignored.
             Vector3 directionToNPC = npcPosition.To2D() - cameraPos.To2D();
