@@ -22,7 +22,7 @@ namespace Game.Gameplay
         }
         public bool IsSpawnedAndReady
         {
-            get { return GetIsSpawnedAndReadey(); }
+            get { return GetIsSpawnedAndReady(); }
         }
         public Animator Animator { get; private set; }
         public NavMeshAgent NavMeshAgent { get; private set; }
@@ -167,7 +167,7 @@ namespace Game.Gameplay
                 component.Initialize(this);
             }
         }
-        private bool GetIsSpawnedAndReadey()
+        private bool GetIsSpawnedAndReady()
         {
             return GameplayDirector != null && GameplayDirector.IsGameRunning && IsSpawned;
         }

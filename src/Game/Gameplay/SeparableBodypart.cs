@@ -15,7 +15,7 @@ namespace Game.Gameplay
         [SerializeField]
         GameplayEffect[] Effects;
 
-        private Rigidbody m_ConenctedObject;
+        private Rigidbody m_ConnectedBody;
         private CharacterJoint m_CharacterJoint;
         private Vector3 m_OriginalPosition;
         private Quaternion m_OriginalRotation;
@@ -26,7 +26,7 @@ namespace Game.Gameplay
             Activate(ToShow, true);
             // A break force of 1 lets the joint snap at almost any load; OnReset restores it to
             // infinity.
-            SetJointBreakeForce(1f);
+            SetJointBreakForce(1f);
             ActivateEffects();
         }
 
@@ -35,7 +35,7 @@ namespace Game.Gameplay
             base.OnInitialize();
 
             m_CharacterJoint = GetComponent<CharacterJoint>();
-            m_ConenctedObject = m_CharacterJoint.connectedBody;
+            m_ConnectedBody = m_CharacterJoint.connectedBody;
             m_OriginalPosition = transform.localPosition;
             m_OriginalRotation = transform.localRotation;
         }
@@ -56,10 +56,10 @@ namespace Game.Gameplay
             if (m_CharacterJoint == null)
             {
                 m_CharacterJoint = gameObject.AddComponent<CharacterJoint>();
-                m_CharacterJoint.connectedBody = m_ConenctedObject;
+                m_CharacterJoint.connectedBody = m_ConnectedBody;
             }
 
-            SetJointBreakeForce(Mathf.Infinity);
+            SetJointBreakForce(Mathf.Infinity);
         }
 
         private void Activate(GameObject[] array, bool isActive)
@@ -70,7 +70,7 @@ namespace Game.Gameplay
             }
         }
 
-        private void SetJointBreakeForce(float force)
+        private void SetJointBreakForce(float force)
         {
             if (m_CharacterJoint == null) return;
 

@@ -21,12 +21,12 @@ namespace Game.Gameplay
         private Sounds m_Sounds;
 
         private int m_AnimParamID = Animator.StringToHash("activate");
-        private int m_AnimCLipID = Animator.StringToHash("ArmatureAction");
+        private int m_AnimClipID = Animator.StringToHash("ArmatureAction");
 
         private float m_EndTime;
 
         private Player m_Player;
-        private GameplayDirector m_Drirector;
+        private GameplayDirector m_Director;
         private ReturnToCacheDelegate m_ReturnToCache;
 
         private AudioSource m_AudioSource;
@@ -48,7 +48,7 @@ namespace Game.Gameplay
             // setup.
             if (m_IsInitialized) return;
 
-            m_Drirector = director;
+            m_Director = director;
             m_Animator = GetComponentInChildren<Animator>();
 
             m_IsInitialized = true;
@@ -97,7 +97,7 @@ namespace Game.Gameplay
             yield return null;
 
             // Lock the animator to the flick frame
-            m_Animator.Play(m_AnimCLipID, -1, 0f);
+            m_Animator.Play(m_AnimClipID, -1, 0f);
             yield return null;
 
             ReturnToCache();
@@ -120,7 +120,7 @@ namespace Game.Gameplay
         }
 
         bool IGameplayObject.IsInitialized => m_IsInitialized;
-        GameplayDirector IGameplayObject.GameplayDirector => m_Drirector;
+        GameplayDirector IGameplayObject.GameplayDirector => m_Director;
         void IGameplayObject.Initialize(GameplayDirector director) { this.Initialize(director); }
         void IGameplayObject.Deinitialize() { }
         void IGameplayObject.Reset() { }
