@@ -27,7 +27,7 @@ namespace Game.GUI
 			
 			if (isPositive)
 			{
-				m_Hint.IsPositeTextVisible = true;
+				m_Hint.IsPositiveTextVisible = true;
 			}
 			else
 			{

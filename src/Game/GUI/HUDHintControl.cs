@@ -36,7 +36,7 @@ namespace Game.GUI
         /// Setting either property to any value, false included, selects that text; the value
         /// itself is ignored.
         /// </summary>
-        public bool IsPositeTextVisible
+        public bool IsPositiveTextVisible
         {
             // If both IDs are the same, both getters return true.
             get { return m_SelectedTextID == m_PositiveTextID; }

@@ -157,17 +157,17 @@ namespace Game.GUI
 		{
             // Zero duration makes the hint invisible at once, without a fade.
             m_TextHint.CrossFadeAlpha(0f, 0f, false);
-            m_Duration = 0f;
+            m_HintFadeOutTime = 0f;
 		}
 
         private void UpdateText()
         {
-            // m_Duration holds an absolute time: 0 means no hint is pending, otherwise the hint
-            // fades out once timeSinceLevelLoad passes it.
-            if (m_Duration == 0f) return;
-            if (Time.timeSinceLevelLoad < m_Duration) return;
+            // 0 means no hint is pending, otherwise the hint fades out once timeSinceLevelLoad
+            // passes it.
+            if (m_HintFadeOutTime == 0f) return;
+            if (Time.timeSinceLevelLoad < m_HintFadeOutTime) return;
             m_TextHint.CrossFadeAlpha(0f, m_TextFadeDuration, false);
-            m_Duration = 0f;
+            m_HintFadeOutTime = 0f;
         }
 
         private void ShowImage(bool isUse)
@@ -206,7 +206,7 @@ namespace Game.GUI
             m_TextHint.text = hint;
             m_TextHint.CrossFadeAlpha(1f, m_TextFadeDuration, false);
             // For example, at 10 s with m_TextDuration 3 the fade-out starts at 13 s.
-            m_Duration = Time.timeSinceLevelLoad + m_TextDuration;
+            m_HintFadeOutTime = Time.timeSinceLevelLoad + m_TextDuration;
         }
 
         private bool IsInteractionControlVisible()
@@ -220,10 +220,10 @@ namespace Game.GUI
         private Text m_TextItemName;
         private Image m_ImageUse;
         private Image m_ImagePlace;
-        private float m_Duration;
+        private float m_HintFadeOutTime;
         private float m_ButtonReactivationTime;
 
-        private float BUTTON_REACTIVATION_DELAY = 0.5f;
+        private const float BUTTON_REACTIVATION_DELAY = 0.5f;
         
         [SerializeField]
         private float m_TextFadeDuration = 0.25f;

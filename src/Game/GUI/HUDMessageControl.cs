@@ -18,10 +18,10 @@ namespace Game.GUI
             if (message == null) return;
             ResetControl();
             gameObject.SetActive(true);
-            m_DisplayTime = message.DisplayTime + Time.timeSinceLevelLoad;
+            m_HideTime = message.DisplayTime + Time.timeSinceLevelLoad;
             // For example, a 5 s display time at 20 s gives an end at 25 and fade-out start 24.5 with
             // the 0.5 s fade.
-            m_FadeOutTime = m_DisplayTime - m_TextFadeTime;
+            m_FadeOutTime = m_HideTime - m_TextFadeTime;
             m_Text.text = LocalizationManager.Instance.GetText(message.TextID);
             m_Text.CrossFadeAlpha(1f, m_TextFadeTime, false);
         }
@@ -32,8 +32,8 @@ namespace Game.GUI
             if (message.IsNullOrEmpty()) return;
             ResetControl();
             gameObject.SetActive(true);
-            m_DisplayTime = duration + Time.timeSinceLevelLoad;
-            m_FadeOutTime = m_DisplayTime - m_TextFadeTime;
+            m_HideTime = duration + Time.timeSinceLevelLoad;
+            m_FadeOutTime = m_HideTime - m_TextFadeTime;
             m_Text.text = message;
             m_Text.CrossFadeAlpha(1f, m_TextFadeTime, false);
         }
@@ -48,8 +48,8 @@ namespace Game.GUI
         protected override void OnUpdate()
         {
             base.OnUpdate();
-            // A display time of 0 or less means no message is running.
-            if (m_DisplayTime <= 0) return;
+            // A hide time of 0 or less means no message is running.
+            if (m_HideTime <= 0) return;
             if (m_isFadingOut == false)
             {
                 if (m_FadeOutTime < Time.timeSinceLevelLoad)
@@ -59,9 +59,9 @@ namespace Game.GUI
                 }
             }
 
-            // Hide does not clear m_DisplayTime, so OnUpdate keeps calling Hide each frame until
+            // Hide does not clear m_HideTime, so OnUpdate keeps calling Hide each frame until
             // the next Show, if updates keep running.
-            if (m_DisplayTime > Time.timeSinceLevelLoad) return;
+            if (m_HideTime > Time.timeSinceLevelLoad) return;
             Hide();
         }
 
@@ -75,7 +75,7 @@ namespace Game.GUI
         [SerializeField]
         private float m_TextFadeTime = 0.5f;
 		private Text m_Text;
-		private float m_DisplayTime;
+		private float m_HideTime;
         private float m_FadeOutTime;
         private bool m_isFadingOut;
     }

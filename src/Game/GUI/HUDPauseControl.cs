@@ -33,10 +33,10 @@ namespace Game.GUI
         protected override void OnButtonClicked()
         {
             base.OnButtonClicked();
-            RequestOptionsView();
+            RequestPauseMenu();
         }
 
-        private void RequestOptionsView()
+        private void RequestPauseMenu()
         {
             // Only sends a request; another listener opens the menu.
             Messages.Send(MessageID.HUD.PauseMenuRequest, this, null);

@@ -85,9 +85,7 @@ namespace Game.GUI
             Messages.Subscribe(MessageID.Weapon.Disarmed, this, OnWeaponDisarmed);
             Messages.Subscribe(MessageID.Trap.Triggered, this, OnTrapTriggered);
             Messages.Subscribe(MessageID.Hint.ZoneEnter, this, OnHintZoneEnter);
-            // The hint-zone exit handler is named OnHitZoneExit; Deinitialize must pass the same
-            // method to unsubscribe.
-            Messages.Subscribe(MessageID.Hint.ZoneExit, this, OnHitZoneExit);
+            Messages.Subscribe(MessageID.Hint.ZoneExit, this, OnHintZoneExit);
         }
 
         /// <summary>
@@ -116,7 +114,7 @@ namespace Game.GUI
             Messages.Unsubscribe(MessageID.Weapon.Disarmed, this, OnWeaponDisarmed);
             Messages.Unsubscribe(MessageID.Trap.Triggered, this, OnTrapTriggered);
             Messages.Unsubscribe(MessageID.Hint.ZoneEnter, this, OnHintZoneEnter);
-            Messages.Unsubscribe(MessageID.Hint.ZoneExit, this, OnHitZoneExit);
+            Messages.Unsubscribe(MessageID.Hint.ZoneExit, this, OnHintZoneExit);
         }
 
         private void Update()
@@ -313,7 +311,7 @@ namespace Game.GUI
             m_HintRequest = hintZone.HintType;
         }
 
-        private void OnHitZoneExit(object sender, object data)
+        private void OnHintZoneExit(object sender, object data)
         {
             m_HintRequest = EHintZone.None;
         }
@@ -359,10 +357,8 @@ namespace Game.GUI
             if (player.IsHidden) { return; }
             if (player.IsParalyzed) { return; }
 
-            var isActive = false;
-
             // True when standing, or when crouched with room to stand.
-            isActive = !player.IsCrouching || player.IsCrouching && player.CanStand;
+            var isActive = !player.IsCrouching || player.IsCrouching && player.CanStand;
 
             if (Frontend.ControllerType == EControllerType.Gamepad)
             {

@@ -5,9 +5,9 @@ namespace Game.GUI
 		#region FadingTextView Interface
 		protected override string GetText()
 		{
-			var	gameplayController	= Frontend.GameplayDirector;
+			var	director	= Frontend.GameplayDirector;
 			// The localized text's placeholder is filled with the current attempt number.
-			return Localization.LocalizationManager.Instance.GetText(gameplayController.GameSettings.Texts.RespawnTextID).FormatWith(gameplayController.Attempt);
+			return Localization.LocalizationManager.Instance.GetText(director.GameSettings.Texts.RespawnTextID).FormatWith(director.Attempt);
 		}
 		#endregion
 	}
