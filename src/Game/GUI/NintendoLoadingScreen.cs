@@ -124,7 +124,7 @@ namespace Game.GUI
 
                 if (scene.name != m_SceneName) { continue; }
 
-                var sceneRoot = Array.Find(scene.GetRootGameObjects(), (obj) => obj.name.ToLower() == "scene");
+                var sceneRoot = Array.Find(scene.GetRootGameObjects(), root => root.name.ToLower() == "scene");
                 var sceneController = sceneRoot.GetComponent<IScene>();
 
                 sceneController.Initialize();

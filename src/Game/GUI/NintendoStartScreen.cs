@@ -45,9 +45,9 @@ namespace Game.GUI
 
 
 
-			Scene s = SceneManager.GetActiveScene();
+			Scene prevScene = SceneManager.GetActiveScene();
 			// The current scene's name is passed along with the level to load.
-			NintendoLoadingScreen.LoadScene("House", m_LoadingPrefab, s.name);
+			NintendoLoadingScreen.LoadScene("House", m_LoadingPrefab, prevScene.name);
 
 			// Turning the object off also stops Update, so the music fade goes no further after
 			// this.

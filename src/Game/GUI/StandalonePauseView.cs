@@ -236,7 +236,7 @@ namespace Game.GUI
 		{
 			this.Frontend.GameplayDirector.Pause(false);
 
-			((this.Frontend.Scene as GameScene)).FinishGame(false);
+			(this.Frontend.Scene as GameScene).FinishGame(false);
 		}
 
 		/// <summary>

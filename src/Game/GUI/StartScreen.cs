@@ -119,7 +119,7 @@ namespace Game.GUI
 
 			m_DefaultClip = m_Audio.clip;
 			m_FadeInMusic = true;
-			m_FadeOutMusic = !(m_FadeInMusic);
+			m_FadeOutMusic = !m_FadeInMusic;
 
 			UserSettings.ResetDifficulties();
 
@@ -146,7 +146,7 @@ namespace Game.GUI
 
 			// Fade-out is always the opposite of fade-in, so only m_FadeInMusic decides the
 			// direction.
-			m_FadeOutMusic = !(m_FadeInMusic);
+			m_FadeOutMusic = !m_FadeInMusic;
 			if (m_FadeOutMusic && m_Audio.volume > 0)
 			{
 				m_Audio.volume = Mathf.Clamp01(m_Audio.volume - Time.deltaTime);
