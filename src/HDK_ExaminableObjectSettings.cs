@@ -7,7 +7,7 @@ using System;
 public class HDK_ExaminableObjectSettings : MonoBehaviour
 {
     // Can the object be zoomed?
-    [Header("Examinable UnityEngine.Object Settings")]
+    [Header("Examinable Object Settings")]
     public float 		MaxZoom;
 	public float 		MinZoom;
 	public bool 		canZoom;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class HDK_ExamineRotation : MonoBehaviour
 {
 	//Variables
-    [Header("Examine UnityEngine.Object Rotation")]
+    [Header("Examine Object Rotation")]
     public Transform	target;
 	public float		speedy;
 	public float		speedx;
