@@ -9,7 +9,7 @@ public class AIState_Taunt : HDK_AIZombieState
     /// Seconds of taunt left. It counts down from m_TauntTime by scaled deltaTime, so 1 second
     /// lasts about 60 frames at 60 fps.
     /// </summary>
-    private float m_TauntEndTime;
+    private float m_TauntTimeLeft;
 
     private Game.Gameplay.Player m_PlayerTarget;
 
@@ -27,7 +27,7 @@ public class AIState_Taunt : HDK_AIZombieState
             return;
         }
 
-        m_TauntEndTime = m_TauntTime;
+        m_TauntTimeLeft = m_TauntTime;
 
         m_PlayerTarget = _stateMachine.Owner.GameplayDirector.Player;
 
@@ -55,9 +55,9 @@ public class AIState_Taunt : HDK_AIZombieState
     public override AIStateType OnUpdate()
     {
         // The timer runs out before any target is checked, so a taunt is never cut short.
-        m_TauntEndTime -= Time.deltaTime;
+        m_TauntTimeLeft -= Time.deltaTime;
 
-        if (m_TauntEndTime > 0f)
+        if (m_TauntTimeLeft > 0f)
         {
             return AIStateType.Taunt;
         }
@@ -88,7 +88,7 @@ public class AIState_Taunt : HDK_AIZombieState
             return AIStateType.Alerted;
         }
 
-        if (Time.timeSinceLevelLoad > m_TauntEndTime)
+        if (Time.timeSinceLevelLoad > m_TauntTimeLeft)
         {
             _zombieStateMachine.navAgent.SetDestination(_zombieStateMachine.GetWaypointPosition(false));
             _zombieStateMachine.navAgent.isStopped = false;

@@ -175,7 +175,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
     {
         TrapsManager manager = this.Owner.GameplayDirector.TrapsManager;
 
-        var hit = new NavMeshHit();
+        NavMeshHit hit;
         // The trap spot must lie within one unit of the navmesh areas this agent uses. Otherwise
         // no trap is placed and the flag is left as it was.
         if (!NavMesh.SamplePosition(position, out hit,1,this.navAgent.areaMask))
@@ -189,13 +189,13 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         return trap;
     }
 
-    public Boolean IsPathValid(Vector3 position)
+    public bool IsPathValid(Vector3 position)
     {
-        var _path = new NavMeshPath();
-        var result = this.navAgent.CalculatePath(position, _path);
+        var path = new NavMeshPath();
+        var pathFound = this.navAgent.CalculatePath(position, path);
         // Only a complete path with at most two corners counts, meaning a straight run with no
         // turns.
-        return result && _path.status == NavMeshPathStatus.PathComplete && _path.corners.SafeLength() <= 2;
+        return pathFound && path.status == NavMeshPathStatus.PathComplete && path.corners.SafeLength() <= 2;
     }
 
     public bool IsTrapSpawnPlanned { get; set; }
@@ -229,8 +229,8 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
 
         // These animator parameters are optional and checked once. Controllers without "Dead" fall
         // back to ragdolls, and those without "Taunt" never taunt.
-        _useDeadAnimation = Array.Exists(animator.parameters, (obj) => obj.name == "Dead");
-        canTaunt = Array.Exists(animator.parameters, (obj) => obj.name == "Taunt");
+        _useDeadAnimation = Array.Exists(animator.parameters, (parameter) => parameter.name == "Dead");
+        canTaunt = Array.Exists(animator.parameters, (parameter) => parameter.name == "Taunt");
 
         Player = GameObject.Find("Player");
     }
@@ -878,11 +878,11 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         }
 
         var position = player.TargetPosition;
-        var vector = position - this.eyes.position;
-        var magnitude = vector.magnitude;
+        var toPlayer = position - this.eyes.position;
+        var distanceToPlayer = toPlayer.magnitude;
 
         // The cheap distance check runs before the physics cast.
-        if (magnitude > this._autoDetectRange) 
+        if (distanceToPlayer > this._autoDetectRange) 
         {
             return;
         }
@@ -890,7 +890,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         RaycastHit hitInfo;
         // A thin sphere cast toward the player must hit the Player-tagged collider first. Anything
         // on layerMask in between blocks detection.
-        if (!Physics.SphereCast(this.eyes.position,0.1f,vector.normalized,out hitInfo, vector.magnitude, layerMask,QueryTriggerInteraction.Ignore)) 
+        if (!Physics.SphereCast(this.eyes.position,0.1f,toPlayer.normalized,out hitInfo, toPlayer.magnitude, layerMask,QueryTriggerInteraction.Ignore)) 
         {
             return;
         }
@@ -900,7 +900,7 @@ public class HDK_AIZombieStateMachine : HDK_AIStateMachine
         }
 
         // A seen player replaces any sound the zombie was following.
-        VisualThreat.Set (AITargetType.Visual_Player, hitInfo.collider, hitInfo.point, magnitude);
+        VisualThreat.Set (AITargetType.Visual_Player, hitInfo.collider, hitInfo.point, distanceToPlayer);
         AudioThreat.Clear ();
     }
 

@@ -70,7 +70,7 @@ public class HDK_LoadingScreen : LoadingScreen
                 continue;
             }
 
-            GameObject root = Array.Find(scene.GetRootGameObjects(), (obj) => obj.name.ToLower() == "scene");
+            GameObject root = Array.Find(scene.GetRootGameObjects(), (go) => go.name.ToLower() == "scene");
             return root != null ? root.GetComponent<IScene>() : null;
         }
         return null;

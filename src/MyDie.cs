@@ -16,11 +16,11 @@ public class MyDie : MonoBehaviour
     /// Counts enables of this component; it is never reset here, so every enable after the first
     /// opens the panel.
     /// </summary>
-    int i = 0;
+    int enableCount = 0;
     public void OnEnable()
     {
-        i++;
-        if (i >= 2)
+        enableCount++;
+        if (enableCount >= 2)
         {
             // Calls a no-argument ShowPause method on the current Android activity.
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))

@@ -11,10 +11,10 @@ public class VacuumCleaner : MonoBehaviour
 	// Update is called once per frame
 	void FixedUpdate () 
     {
-        int num = system.Deformable.AffectingDecalCount();
-        Debug.Log(num);
+        int affectingDecalCount = system.Deformable.AffectingDecalCount();
+        Debug.Log(affectingDecalCount);
 
-        if (num < 1)
+        if (affectingDecalCount < 1)
         {
             foreach (Transform t in transform)
             {

@@ -28,7 +28,7 @@ namespace Game
             /// </summary>
             public void Remove(object subscriber, Action<object, object> callback)
             {
-                var receiverData = Subscribers.Find(obj => obj.Receiver == subscriber && callback == obj.Callback);
+                var receiverData = Subscribers.Find(receiver => receiver.Receiver == subscriber && callback == receiver.Callback);
                 if(receiverData == null)
                 {
                     return;

@@ -37,11 +37,11 @@ namespace Game.Settings
         /// </summary>
         public DificultySettings GetDificultySettings(EDifficulty type)
         {
-            foreach (var dificulties in Dificulties)
+            foreach (var dificulty in Dificulties)
             {
-                if(dificulties.Type == type)
+                if(dificulty.Type == type)
                 {
-                    return dificulties;
+                    return dificulty;
                 }
             }
 
