@@ -10,8 +10,7 @@ namespace Game
         public AudioClip[] Clips;
 
         /// <summary>
-        /// GetRandomItem is an extension method whose behaviour on an empty or null array is not
-        /// shown here.
+        /// A random clip, or null when Clips is null or empty.
         /// </summary>
         public AudioClip GetRandomClip()
         {

@@ -20,7 +20,7 @@ namespace Game.Settings
         public float AISpeedBonus;
 
         /// <summary>
-        /// Named in seconds by the setting, though its use is not shown here.
+        /// Seconds the enemy stays knocked down before it is reanimated.
         /// </summary>
         public int   EnemyRespawnTime = 60;
         public float CrackingFloorChance;

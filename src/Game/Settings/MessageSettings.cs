@@ -5,7 +5,7 @@ using Game.Attributes;
 namespace Game.Settings
 {
     /// <summary>
-    /// TextID holds a localisation key. DisplayTime and Delay are presumably seconds.
+    /// TextID holds a localisation key. DisplayTime and Delay are seconds.
     /// </summary>
     [Serializable]
     public class MessageSettings
